@@ -1,0 +1,758 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+using ESRI.ArcGIS.JTX;
+using ESRI.ArcGIS.JTX.TomSawyer;
+using ESRI.ArcGIS.JTX.AxTomSawyer;
+using ESRI.ArcGIS.JTX.Utilities;
+using ESRI.ArcGIS.JTXUI.Properties;
+
+using Infragistics.Win.UltraWinToolbars;
+using ESRI.ArcGIS.JTXUI.WorkflowCommands;
+
+namespace ESRI.ArcGIS.JTXUI
+{
+  public partial class subpanelWorkflow : System.Windows.Forms.UserControl, IJTXJobPanel, IJTXWorkflowExecutionCaller, IJTXWorkflowPanel
+  {
+    #region property
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <returns></returns>
+    public List<IJTXStep> GetCurrentSteps()
+    {
+      if (CurrentWorkflowExecution == null)
+        return null;
+
+      List<IJTXStep> listSteps = new List<IJTXStep>();
+      int[] iStepIDs = CurrentWorkflowExecution.GetCurrentSteps();
+      for (int i = 0; i < iStepIDs.Length; i++)
+      {
+        IJTXStep pStep = CurrentWorkflowConfiguration.GetStep(iStepIDs[i]);
+        listSteps.Add(pStep);
+      }
+      return listSteps;
+    }
+
+    /// <summary>
+    /// Used by the "ToolbarRefreshTimer" to turn on and off UI toolbar buttons appropriately
+    /// </summary>
+    public bool CanUpdate
+    {
+      get
+      {
+        if (m_jobCache.IsJobCached)
+        {
+          return (!AssignedToOthers &&
+            (m_jobCache.CachedJob.Stage != jtxJobStage.jtxJobStageDisabled) &&
+            !m_bHasHolds);
+        }
+        else if ((m_pJobType != null) || (m_pWorkflow != null))
+        {
+          return true;
+        }
+        return false;
+      }
+    }
+
+    internal bool CanManageWorkflow
+    {
+      get
+      {
+        //We are editing job type or a workflow all the time.
+        if ((m_pJobType != null) || (m_pWorkflow != null))
+          return true;
+
+        //In the cached job case...
+        else if (m_jobCache.IsJobCached)
+          return (ConfigurationCache.CurrentUserHasPrivilege(Constants.PRIV_MANAGE_WORKFLOW) &&
+            (m_jobCache.CachedJob.AssignedType != jtxAssignmentType.jtxAssignmentTypeUnassigned));
+        else
+          return false;
+      }
+    }
+
+    /// <summary>
+    ///
+    /// </summary>
+    internal int SelectedNodeCount
+    {
+      get
+      {
+        var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+        return selectedNodesArray.length;
+      }
+    }
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <returns></returns>
+    public bool CanRunCurrentStep
+    {
+      get
+      {
+        return m_bCanExecuteCurrent;
+      }
+    }
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <returns></returns>
+    public bool CanCheckCurrentStep
+    {
+      get
+      {
+        if (ConfigurationCache.RequireCheckStartProceduralStep)
+          return (!m_bCanStartCurrent && m_bCanCheckCurrent);
+        return m_bCanCheckCurrent;
+      }
+    }
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <returns></returns>
+    public bool CanStartCurrentStep
+    {
+      get
+      {
+        return m_bCanStartCurrent;
+      }
+    }
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <returns></returns>
+    public bool CanAutoRunCurrentStep
+    {
+      get
+      {
+        return m_bCanAutoRunCurrent;
+      }
+    }
+
+    private bool CanAutoRunCurrent(IJTXJob pJob)
+    {
+      var workflow = CurrentWorkflowConfiguration;
+      if (workflow == null)
+        return false;
+
+      int iCurrentStepID = GetCurrentStep();
+      if (iCurrentStepID > 0)
+      {
+        IJTXWorkflowConfiguration pWF = (IJTXWorkflowConfiguration)pJob;
+        IJTXStep pCurrentStep = pWF.GetStep(iCurrentStepID);
+        return pCurrentStep.AutoRun;
+      }
+      return false;
+    }
+
+    internal void DistributeSelectedStepsVertically()
+    {
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+      LayoutTools.DistributeStepsVertically(selectedNodesArray);
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal void DistributeSelectedStepsHorizontally()
+    {
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+      LayoutTools.DistributeStepsHorizontally(selectedNodesArray);
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal void AlignSelectedSteps(jtxWorkflowAlignment eAlign)
+    {
+
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+
+      switch (eAlign)
+      {
+        case jtxWorkflowAlignment.jtxWorkflowAlignLeft:
+          LayoutTools.AlignStepsLeft(selectedNodesArray);
+          break;
+        case jtxWorkflowAlignment.jtxWorkflowAlignRight:
+          LayoutTools.AlignStepsRight(selectedNodesArray);
+          break;
+        case jtxWorkflowAlignment.jtxWorkflowAlignTop:
+          LayoutTools.AlignStepsTop(selectedNodesArray);
+          break;
+        case jtxWorkflowAlignment.jtxWorkflowAlignBottom:
+          LayoutTools.AlignStepsBottom(selectedNodesArray);
+          break;
+        case jtxWorkflowAlignment.jtxWorkflowAlignCenterVertical:
+          LayoutTools.AlignStepsCenterVertical(selectedNodesArray);
+          break;
+        case jtxWorkflowAlignment.jtxWorkflowAlignCenterHorizontal:
+          LayoutTools.AlignStepsCenterHorizontal(selectedNodesArray);
+          break;
+      }
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal void SetFillColorOfSelectedNodes(Color newColor)
+    {
+      //NOTE: TomSawyer does not use the alpha channel of a color, so you must replace it with zero
+      Color tsColor = Color.FromArgb(0, newColor.B, newColor.G, newColor.R);
+
+      //Get the selected nodes
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+      LayoutTools.SetFillColorOfSelectedNodes(selectedNodesArray, tsColor.ToArgb(), m_elementColors);
+
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal void SetLineColorOfSelectedElements(Color newColor)
+    {
+      //NOTE: TomSawyer does not use the alpha channel of a color, so you must replace it with zero
+      Color tsColor = Color.FromArgb(0, newColor.B, newColor.G, newColor.R);
+
+      //Get the selected nodes and edges
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+      var selectedEdgesArray = tsWorkflow.selectedGraph.selectedEdgeList(false);
+      LayoutTools.SetLineColorOfSelectedElements(selectedNodesArray, selectedEdgesArray, tsColor.ToArgb(), m_elementColors);
+
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal void SetTextColorOfSelectedElements(Color newColor)
+    {
+      //NOTE: TomSawyer does not use the alpha channel of a color, so you must replace it with zero
+      Color tsColor = Color.FromArgb(0, newColor.B, newColor.G, newColor.R);
+
+      //Get the selected nodes and edge labels
+      var selectedNodesArray = tsWorkflow.selectedGraph.selectedNodeList();
+      var selectedEdgeLabelsArray = tsWorkflow.selectedGraph.selectedEdgeLabelList(false);
+      LayoutTools.SetTextColorOfSelectedElements(selectedNodesArray, selectedEdgeLabelsArray, tsColor.ToArgb(), m_elementColors);
+      m_bWorkflowModified = true;
+      tsWorkflow.invalidate(true);
+    }
+
+    internal Color FillColor
+    {
+      get
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color c = Color.FromArgb(m_iFillColor);
+        return Color.FromArgb(c.B, c.G, c.R);
+      }
+      set
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color tsColor = Color.FromArgb(0, value.B, value.G, value.R);
+        m_iFillColor = tsColor.ToArgb();
+      }
+    }
+
+    internal Color LineColor
+    {
+      get
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color c = Color.FromArgb(m_iLineColor);
+        return Color.FromArgb(c.B, c.G, c.R);
+      }
+      set
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color tsColor = Color.FromArgb(0, value.B, value.G, value.R);
+        m_iLineColor = tsColor.ToArgb();
+      }
+    }
+
+    internal Color TextColor
+    {
+      get
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color c = Color.FromArgb(m_iTextColor);
+        return Color.FromArgb(c.B, c.G, c.R);
+      }
+      set
+      {
+        //NOTE: TomSawyer does not use the alpha channel of a color
+        Color tsColor = Color.FromArgb(0, value.B, value.G, value.R);
+        m_iTextColor = tsColor.ToArgb();
+      }
+    }
+
+    private int GetTSColor(int iNewColor, int iDefaultColor)
+    {
+      if (iNewColor == -1)
+      {
+        return iDefaultColor;
+      }
+
+      return Color.FromArgb(iNewColor).ToArgb();
+    }
+
+    #endregion
+    #region event ... handler for edit event
+
+    #region private void timerToolRefresh_Tick(object sender, System.EventArgs e)
+
+    private void timerToolRefresh_Tick(object sender, System.EventArgs e)
+    {
+      if (m_toolMap == null)
+        return;
+
+        try
+        {
+          //Go through all the toolbars
+          for (int toolbarIndex = 0; toolbarIndex < this.m_toolbarManager.Toolbars.Count; toolbarIndex++)
+          {
+            UltraToolbar toolbar = this.m_toolbarManager.Toolbars[toolbarIndex];
+
+            //Go through all the tools in the toolbar
+            for (int toolIndex = 0; toolIndex < toolbar.Tools.Count; toolIndex++)
+            {
+              ToolBase tool = toolbar.Tools[toolIndex];
+              if (m_toolMap.ContainsKey(tool.Key))
+              {
+                IJTXToolbarItem pItem = m_toolMap[tool.Key];
+                if (pItem is IJTXToolbarButton)
+                {
+                  bool enabled = false;
+                  try
+                  {
+                    enabled = ((IJTXToolbarButton)pItem).Enabled;
+                  }
+                  catch { }
+
+                  tool.SharedProps.Enabled = enabled;
+                }
+              }
+            }
+          }
+        }
+        catch (System.Exception)
+        {
+        }
+   }
+    #endregion
+
+    #region private void m_toolbarManager_PropertyChanged(object sender, Infragistics.Win.PropertyChangedEventArgs e)
+
+    private void m_toolbarManager_PropertyChanged(object sender, Infragistics.Win.PropertyChangedEventArgs e)
+    {
+      if (e.ChangeInfo.Trigger != null &&
+        e.ChangeInfo.Trigger.Trigger != null &&
+        e.ChangeInfo.Trigger.Trigger.Source is PopupColorPickerTool &&
+        e.ChangeInfo.Trigger.Trigger.PropId.ToString() == PropertyIds.SelectedColor.ToString())
+      {
+        PopupColorPickerTool tool = (PopupColorPickerTool)e.ChangeInfo.Trigger.Trigger.Source;
+        if (m_toolMap.ContainsKey(tool.Key))
+        {
+          IJTXToolbarItem pToolItem = m_toolMap[tool.Key];
+          if (pToolItem is IJTXWorkflowColorPicker)
+          {
+            ((IJTXWorkflowColorPicker)pToolItem).OnColorPick(tool.SelectedColor);
+            tool.SharedProps.AppearancesSmall.Appearance.Image = pToolItem.Icon;
+          }
+        }
+      }
+    }
+
+    #endregion
+    #endregion
+    #region Interface Members
+
+    #region public void Attach(IJTXApplication ipApplication)
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <param name="ipApplication"></param>
+    public void Attach(IJTXApplication ipApplication)
+    {
+      m_pApplication = ipApplication;
+      SetDatabase(m_pApplication.CurrentDatabase);
+      tsWorkflow.Visible = false;
+    }
+    #endregion
+
+    #region public IJTXApplication Application
+
+    /// <summary>
+    ///
+    /// </summary>
+    public IJTXApplication Application
+    {
+      get
+      {
+        return m_pApplication;
+      }
+    }
+    #endregion
+
+    #region public bool IsVisible
+
+    /// <summary>
+    ///
+    /// </summary>
+    public bool IsVisible
+    {
+      get
+      {
+        return true;
+      }
+    }
+    #endregion
+
+
+
+    #endregion
+    #region tsWorkflow has been added event of UI
+
+    #region tsWorkflow_leftMouseUpOnObject
+    private void tsWorkflow_leftMouseUpOnObject(object sender, JTX.AxTomSawyer._DTSGraphEditorEvents_leftMouseUpOnObjectEvent e)
+    {
+      try
+      {
+        if (e.graphObject.isEdge() || e.graphObject.isNode() || e.graphObject.isEdgeLabel())
+        {
+          //EdgeLabels are not selectable from the gui, so select both the edge and edgelabel
+          if (e.graphObject.isEdgeLabel())
+          {
+            tsWorkflow.graphManager.selectObject(e.graphObject, true);
+            var pTSEdgeLabel = (TSEdgeLabel)e.graphObject;
+            tsWorkflow.graphManager.selectObject(pTSEdgeLabel.ownerEdge, true);
+          }
+          else
+            tsWorkflow.graphManager.selectObject(e.graphObject, true);
+
+          if (m_eCurrentWorkflowTool == jtxWorkflowTool.jtxWorkflowToolIdentify)
+          {
+            ShowProperties();
+          }
+
+        }
+        tsWorkflow.invalidate(true);
+      }
+      catch (System.Exception error)
+      {
+        System.Windows.Forms.MessageBox.Show(error.Message);
+      }
+    }
+    #endregion
+
+    #region tsWorkflow_postSelect
+    private void tsWorkflow_postSelect(object sender, ESRI.ArcGIS.JTX.AxTomSawyer._DTSGraphEditorEvents_postSelectEvent e)
+    {
+      if (m_jobCache.IsJobCached) //No need to execute these if there is no job.
+      {
+        m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+        m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);
+        m_bCanCheckCurrent = CanCheckCurrent(m_jobCache.CachedJob);
+        m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
+      }
+    }
+    #endregion
+
+    #region subpanelWorkflow_VisibleChanged
+    private void subpanelWorkflow_VisibleChanged(object sender, EventArgs e)
+    {
+      if (!Visible)
+        return;
+
+      if (!Disposing && m_jobCache != null && m_jobCache.IsJobCached)
+      {
+        tsWorkflow.Visible = true;
+        RefreshJob();
+      }
+    }
+    #endregion
+
+    #region private void ByteArrayToFile(string sFilepath, byte[] bytes)
+
+    private void ByteArrayToFile(string sFilepath, byte[] bytes)
+    {
+      var fileStream = new FileStream(sFilepath, FileMode.Create);
+      fileStream.Write(bytes, 0, bytes.Length);
+      fileStream.Close();
+    }
+    #endregion
+
+
+
+    #endregion
+    #region custom function part
+    #region public int AskNextSteps(IJTXJob pJob, int currStepID, bool bUseDefaultValuesOnly)
+
+    /// <summary>
+    /// Asks for a list of next steps after currStepID in the JTXJob
+    /// </summary>
+    /// <param name="pJob"></param>
+    /// <param name="currStepID"></param>
+    /// <param name="bUseDefaultValuesOnly">Use this to limit querying the user</param>
+    /// <returns></returns>
+    public int AskNextSteps(IJTXJob pJob, int currStepID, bool bUseDefaultValuesOnly)
+    {
+      IJTXWorkflowConfiguration pConfig = (IJTXWorkflowConfiguration)pJob;
+      IJTXStep pStep = pConfig.GetStep(currStepID);
+
+      int retVal = ChooseNextSteps(pJob, currStepID, pStep.CanSpawnConcurrency, bUseDefaultValuesOnly);
+      return retVal;
+    }
+    #endregion
+
+    #region public void JobClosed (int lJobID)
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <param name="lJobID"></param>
+    public void JobClosed(int lJobID)
+    {
+      if (m_pApplication != null)
+      {
+        m_pApplication.StatusMessage = Resources.JobClosed;
+      }
+
+      if (a != null)
+      {
+        a(this, new JobUpdatedEventArgs());
+      }
+    }
+    #endregion
+
+    #region public void JobInvalidated(int lJobID)
+
+    /// <summary>
+    /// Handles cache updates
+    /// </summary>
+    /// <param name="lJobID"></param>
+    public void JobInvalidated(int lJobID)
+    {
+      if (b != null)
+      {
+        b(this, new JobInvalidatedEventArgs(lJobID));
+      }
+    }
+    #endregion
+
+    #region public void JobUpdated (int lJobID)
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <param name="lJobID"></param>
+    public void JobUpdated(int lJobID)
+    {
+      if (a != null)
+      {
+        a(this, new JobUpdatedEventArgs());
+      }
+    }
+    #endregion
+
+    #region public void JobWorkflowCompleted (IJTXJob pJob)
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <param name="pJob"></param>
+    public void JobWorkflowCompleted(IJTXJob pJob)
+    {
+      if (m_pApplication != null)
+      {
+        m_pApplication.StatusMessage = Resources.WorkflowCompleted;
+      }
+    }
+    #endregion
+
+    #region public void JobWorkflowUpdated (IJTXJob pJob)
+
+    public void JobWorkflowUpdated(IJTXJob pJob)
+    {
+      if (this.Visible)
+      {
+        MarkCurrentSteps(pJob, true, false);
+        PanToCurrentSteps(false);
+        tsWorkflow.invalidate(true);
+      }
+      else
+      {
+        m_iInitializedJob = 0;
+        UpdateCurrentStepsForToolbar(m_jobCache.CachedJob);
+      }
+
+      if (a != null)
+      {
+        a(this, new JobUpdatedEventArgs());
+      }
+    }
+    #endregion
+
+    #region public void StepExecutionComplete (IJTXJob pJob, int lStepID,...)
+
+    /// <summary>
+    ///
+    /// </summary>
+    /// <param name="pJob"></param>
+    /// <param name="lStepID"></param>
+    /// <param name="ipExecInfo"></param>
+    public void StepExecutionComplete(IJTXJob pJob, int lStepID, IJTXExecuteInfo ipExecInfo)
+    {
+      IJTXWorkflowConfiguration pConfig = (IJTXWorkflowConfiguration)pJob;
+      IJTXConfiguration configCache = m_pDatabase.ConfigurationManager;
+      IJTXStep pStep = pConfig.GetStep(lStepID);
+      IJTXStepType pStepType = configCache.GetStepTypeByID(pStep.StepTypeID);
+      if (pStepType.Visible && pStepType.ExecutionType != jtxExecutionType.jtxExecuteModeNone)
+      {
+        m_pApplication.Resume();
+      }
+
+      System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+      if (ipExecInfo.ThrewError == true)
+      {
+        System.Windows.Forms.MessageBox.Show(Resources.StepExecError + " " +
+          ipExecInfo.ErrorDescription, Resources.Error,
+          System.Windows.Forms.MessageBoxButtons.OK,
+          System.Windows.Forms.MessageBoxIcon.Exclamation);
+      }
+      else
+      {
+        //Now check for any files we need to open.
+        IJTXExecuteInfo2 ipExecInfo2 = (IJTXExecuteInfo2)ipExecInfo;
+        Byte[] bytes = ipExecInfo2.FileResult;
+        if (bytes != null && bytes.Length > 0)
+        {
+          //need to get the temp directory and write the bytes to a temp file
+          string sBaseDir = System.IO.Path.GetFullPath(System.Windows.Forms.Application.LocalUserAppDataPath)
+            .TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+          string sFileName = System.IO.Path.GetFileName(ipExecInfo2.FileName ?? string.Empty);
+          string sTempDir = System.IO.Path.GetFullPath(System.IO.Path.Combine(sBaseDir, sFileName));
+          if (sFileName.Length > 0 && sTempDir.StartsWith(sBaseDir, StringComparison.OrdinalIgnoreCase) && sTempDir.Length > sBaseDir.Length)
+          {
+            ByteArrayToFile(sTempDir, bytes);
+            //Need to invoke the file or directory using the standard Windows shell!
+            System.Diagnostics.Process.Start(sTempDir); // open the directory;
+          }
+        }
+      }
+      if (m_pApplication != null)
+      {
+        m_pApplication.StatusMessage = Resources.StepExecutionComplete;
+      }
+    }
+    #endregion
+
+    #region public void StepExecutionStarting(IJTXJob pJob, int lStepID)
+
+    public void StepExecutionStarting(IJTXJob pJob, int lStepID)
+    {
+      IJTXWorkflowConfiguration pConfig = (IJTXWorkflowConfiguration)pJob;
+      IJTXConfiguration configCache = m_pDatabase.ConfigurationManager;
+      IJTXStep pStep = pConfig.GetStep(lStepID);
+      IJTXStepType pStepType = configCache.GetStepTypeByID(pStep.StepTypeID);
+
+      if (m_pApplication != null)
+      {
+        m_pApplication.StatusMessage = Resources.StepExecutionStart;
+      }
+      System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
+      if (pStepType.Visible && pStepType.ExecutionType != jtxExecutionType.jtxExecuteModeNone)
+      {
+        m_pApplication.Suspend();
+      }
+
+      m_pDatabase.LogMessage((int)jtxLogFacility.jtxLogFacilityApp, (int)jtxLogLevel.jtxLogLevelMessage, "STEP " + pStepType.Name + " in Job " + pJob.Name + " STARTED!!!");
+    }
+    #endregion
+
+    #region public void ReloadWorkflow(IJTXJob ipJob)
+
+    public void ReloadWorkflow(IJTXJob ipJob)
+    {
+      if (ipJob != null)
+      {
+        try
+        {
+          m_bForceWorfklowRefresh = true;
+          m_jobCache.CachedJob = ipJob;
+          m_jobCache.LoadCachedJob(); //Simple load will auto refresh all pieces...
+        }
+        finally {
+          m_bForceWorfklowRefresh = false;
+        }
+      }
+    }
+
+    #endregion
+
+
+    #endregion
+
+    #region IJTXWorkflowPanel
+
+    string IJTXJobPanel.Name
+    {
+      get { return Name; }
+    }
+
+    #endregion
+
+    #region "  enum"
+
+    /// <summary>
+    ///
+    /// </summary>
+    public enum jtxWorkflowEventType
+    {
+      jtxWorkflowEventWorkflowUpdated = 1,
+      jtxWorkflowEventWorkflowCompleted = 2,
+      jtxWorkflowEventStepExecutionStarted = 3,
+      jtxWorkflowEventStepExecutionStopped = 4,
+      jtxWorkflowEventStepCommandClicked = 5,
+      jtxWorkflowEventJobUpdated = 6,
+    }
+
+
+    /// <summary>
+    ///
+    /// </summary>
+    public enum jtxWorkflowTool
+    {
+      jtxWorkflowToolZoomIn,
+      jtxWorkflowToolZoomContinuous,
+      jtxWorkflowToolPan,
+      jtxWorkflowToolSelect,
+      jtxWorkflowToolAddEdge,
+      jtxWorkflowToolText,
+      jtxWorkflowToolIdentify,
+      jtxWorkflowToolDefault,
+    }
+
+
+    /// <summary>
+    ///
+    /// </summary>
+    public enum jtxWorkflowAlignment
+    {
+      jtxWorkflowAlignLeft,
+      jtxWorkflowAlignRight,
+      jtxWorkflowAlignTop,
+      jtxWorkflowAlignBottom,
+      jtxWorkflowAlignCenterHorizontal,
+      jtxWorkflowAlignCenterVertical,
+    }
+
+    #endregion
+
+  }
+}
