@@ -8,13 +8,7 @@ using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.Utilities;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
-using ESRI.ArcGIS.JTX.TomSawyer.AxTomSawyer;
-using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.esriSystem;
-using ESRI.ArcGIS.Carto;
-using ESRI.ArcGIS.Controls;
-using ESRI.ArcGIS.Geometry;
-using ESRI.ArcGIS.Display;
 
 namespace ESRI.ArcGIS.JTXUI
 {

@@ -11,7 +11,6 @@ using ESRI.ArcGIS.JTXUI;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
-using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryGx;
 using ESRI.ArcGIS.JTX.AxTomSawyer;
 
 namespace ESRI.ArcGIS.JTXUI
@@ -781,9 +780,9 @@ namespace ESRI.ArcGIS.JTXUI
 						JobUtilities.LogJobAction(m_pDatabase, m_jobCache.CachedJob, 
 							Constants.ACTTYPE_UPDATE_WORKFLOW, "", null);
 						JobUtilities.SendNotification(Constants.NOTIF_WORKFLOW_UPDATED, m_pDatabase, m_jobCache.CachedJob, null); 
-						// Listeners on a are told the job changed only when a job is cached.
-						if (a != null)
-							a(this, new JobUpdatedEventArgs());
+						// Listeners on OnJobUpdated are told the job changed only when a job is cached.
+						if (m_onJobUpdated != null)
+							m_onJobUpdated(this, new JobUpdatedEventArgs());
 					}
 					// Report success
 					if (m_pApplication != null)

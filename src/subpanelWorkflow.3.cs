@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Xml;
 
-using Infragistics;
-using Infragistics.Shared;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinDock;
@@ -14,7 +12,6 @@ using ESRI.ArcGIS.JTX.AxTomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
 using ESRI.ArcGIS.JTX;
-using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryGx;
 
 
 namespace ESRI.ArcGIS.JTXUI

@@ -13,7 +13,6 @@ using ESRI.ArcGIS.JTX.Utilities;
 using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX.AxTomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
-using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryGx;
 using ESRI.ArcGIS.JTXUI.Forms;
 using ESRI.ArcGIS.JTXUI.Properties;
 
@@ -440,13 +439,13 @@ namespace ESRI.ArcGIS.JTXUI
 		}
 		public event OnJobUpdatedEventHandler OnJobUpdated
 		{
-			add { a += value; }
-			remove { a -= value; }
+			add { m_onJobUpdated += value; }
+			remove { m_onJobUpdated -= value; }
 		}
 		public event OnJobInvalidatedEventHandler OnJobInvalidated
 		{
-			add { b += value; }
-			remove { b -= value; }
+			add { m_onJobInvalidated += value; }
+			remove { m_onJobInvalidated -= value; }
 		}
 
 

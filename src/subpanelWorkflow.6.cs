@@ -533,9 +533,9 @@ namespace ESRI.ArcGIS.JTXUI
                     {
                         job2.SetCurrentStepPercentageComplete(form.PercentComplete);
                         // Subscribers to a are told the job changed so they can refresh.
-                        if (a != null)
+                        if (m_onJobUpdated != null)
                         {
-                            a(this, new JobUpdatedEventArgs());
+                            m_onJobUpdated(this, new JobUpdatedEventArgs());
                         }
                     }
                 }
@@ -660,9 +660,9 @@ namespace ESRI.ArcGIS.JTXUI
                             JobUtilities.UpdateStatusOfJob(m_pDatabase, m_jobCache.CachedJob, true);
 
                         // We update the status, notify the subscribers
-                        if (a != null)
+                        if (m_onJobUpdated != null)
                         {
-                            a(this, new JobUpdatedEventArgs());
+                            m_onJobUpdated(this, new JobUpdatedEventArgs());
                         }
                     }
 

@@ -523,9 +523,9 @@ namespace ESRI.ArcGIS.JTXUI
         m_pApplication.StatusMessage = Resources.JobClosed;
       }
 
-      if (a != null)
+      if (m_onJobUpdated != null)
       {
-        a(this, new JobUpdatedEventArgs());
+        m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
     #endregion
@@ -538,9 +538,9 @@ namespace ESRI.ArcGIS.JTXUI
     /// <param name="lJobID"></param>
     public void JobInvalidated(int lJobID)
     {
-      if (b != null)
+      if (m_onJobInvalidated != null)
       {
-        b(this, new JobInvalidatedEventArgs(lJobID));
+        m_onJobInvalidated(this, new JobInvalidatedEventArgs(lJobID));
       }
     }
     #endregion
@@ -553,9 +553,9 @@ namespace ESRI.ArcGIS.JTXUI
     /// <param name="lJobID"></param>
     public void JobUpdated(int lJobID)
     {
-      if (a != null)
+      if (m_onJobUpdated != null)
       {
-        a(this, new JobUpdatedEventArgs());
+        m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
     #endregion
@@ -591,9 +591,9 @@ namespace ESRI.ArcGIS.JTXUI
         UpdateCurrentStepsForToolbar(m_jobCache.CachedJob);
       }
 
-      if (a != null)
+      if (m_onJobUpdated != null)
       {
-        a(this, new JobUpdatedEventArgs());
+        m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
     #endregion
