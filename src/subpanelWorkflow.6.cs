@@ -532,7 +532,7 @@ namespace ESRI.ArcGIS.JTXUI
                     if (form.ShowDialog(this) == DialogResult.OK)
                     {
                         job2.SetCurrentStepPercentageComplete(form.PercentComplete);
-                        // Subscribers to a are told the job changed so they can refresh.
+                        // Subscribers to OnJobUpdated are told the job changed so they can refresh.
                         if (m_onJobUpdated != null)
                         {
                             m_onJobUpdated(this, new JobUpdatedEventArgs());
