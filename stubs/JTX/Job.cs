@@ -220,15 +220,13 @@ namespace ESRI.ArcGIS.JTX
 					return;
 				}
 				s.m_lLastReturnCode = info.ReturnCode;
-				s.HasBeenExecuted = true;
-				if (s.SelfCheck)
-				{
-					Updated(pCaller);
-					return;
-				}
 			}
 			s.HasBeenExecuted = true;
-			MoveOn(s, pCaller);
+			// A self-check step waits, once run, for the user to check it.
+			if (!bCheck && s.SelfCheck)
+				Updated(pCaller);
+			else
+				MoveOn(s, pCaller);
 		}
 
 		/// <summary>Executable steps run their program with the arguments as one command line and wait for its exit code; file steps return the file; URL steps open it.</summary>
