@@ -23,7 +23,6 @@ namespace WorkflowHost
 		{
 			m_pDatabase = pDatabase;
 			m_pObjects = pObjects;
-			Text = "Workflow";
 			Size = new Size(1000, 700);
 			// The host loads the configuration before it creates its panels.
 			ConfigurationCache.Load(pDatabase);
@@ -31,6 +30,8 @@ namespace WorkflowHost
 			Panel.Dock = DockStyle.Fill;
 			Controls.Add(Panel);
 			ToolStrip pBar = new ToolStrip();
+			Text = Panel.Caption;
+			pBar.Items.Add(new ToolStripLabel(Panel.Title, Panel.Icon) { ToolTipText = Panel.Tooltip });
 			pBar.Items.Add(new ToolStripLabel("Show:"));
 			pBar.Items.Add(m_pItems);
 			m_pItems.DropDownStyle = ComboBoxStyle.DropDownList;

@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
 using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.TomSawyer;
+using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
+using ESRI.ArcGIS.JTX.Utilities;
+using Infragistics.Win.UltraWinToolbars;
 using WorkflowHost;
 using Xunit;
 
@@ -8,6 +15,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 {
 	public class HostTests
 	{
+		static readonly int Gold = ColorTranslator.ToWin32(Color.Gold), Blue = ColorTranslator.ToWin32(Color.LightSteelBlue);
+		const int FadedFill = 0xFAE0CC;
+
 		[Fact]
 		public void PanelShowsAnEmptyJobTypeInAHostWindow()
 		{
@@ -24,6 +34,207 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			Assert.Empty(Ui.Shown);
 			Assert.Equal(0, Ui.Get(() => pHost.Panel.WorkflowControl.selectedGraph.nodeList.length));
 			Ui.Run(() => pHost.Dispose());
+		}
+
+		internal static List<TSNode> Nodes(Harness h)
+		{
+			return Ui.Get(() => h.Graph.selectedGraph.nodeList.Cast<TSNode>().ToList());
+		}
+
+		internal static TSNode Node(Harness h, string sName)
+		{
+			return Nodes(h).Single(n => n.name == sName);
+		}
+
+		internal static int Fill(TSNode n)
+		{
+			return ((TSEShapeView)n.view).backgroundColor;
+		}
+
+		internal static bool BarVisible(Harness h, string sBar)
+		{
+			return Ui.Get(() => h.Panel.Controls.OfType<UltraToolbarsDockArea>().First().ToolbarsManager.Toolbars[sBar].Visible);
+		}
+
+		internal static T Find<T>(Control c) where T : Control
+		{
+			foreach (Control child in c.Controls)
+			{
+				T t = child as T ?? Find<T>(child);
+				if (t != null)
+					return t;
+			}
+			return null;
+		}
+
+		/// <summary>Drags a node by the mouse with the select tool, by dx, dy screen pixels.</summary>
+		internal static void Drag(Harness h, TSNode n, int dx, int dy)
+		{
+			Ui.Run(() =>
+			{
+				h.Graph.centerPageAt(n.x, n.y);
+				h.Graph.zoom(1);
+				Point p = new Point(h.Graph.ClientSize.Width / 2, h.Graph.ClientSize.Height / 2);
+				Type t = typeof(Control);
+				Action<string, int, int, MouseButtons> pMouse = (s, x, y, b) => t.GetMethod(s, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(h.Graph, new object[] { new MouseEventArgs(b, 1, x, y, 0) });
+				pMouse("OnMouseDown", p.X, p.Y, MouseButtons.Left);
+				pMouse("OnMouseMove", p.X + dx / 2, p.Y + dy / 2, MouseButtons.Left);
+				pMouse("OnMouseMove", p.X + dx, p.Y + dy, MouseButtons.Left);
+				pMouse("OnMouseUp", p.X + dx, p.Y + dy, MouseButtons.Left);
+			});
+		}
+
+		[Fact]
+		public void ShowJob_CommittedJobDrawsItsLayoutHighlightsCurrentAndFadesDoneSteps()
+		{
+			using (Harness h = new Harness("Committed job"))
+			{
+				Assert.Equal(7, Nodes(h).Count);
+				TSNode pCheck = Node(h, "Check data");
+				Assert.Equal(new object[] { TSENodeShape.DIAMOND, 200, 240, 110, 50 }, new object[] { ((TSEShapeView)pCheck.view).shape, pCheck.x, pCheck.y, pCheck.width, pCheck.height });
+				Assert.Equal(TSENodeShape.CAP, ((TSEShapeView)Node(h, "Start").view).shape);
+				Assert.Equal(TSENodeShape.RECTANGLE, ((TSEShapeView)Node(h, "Sample workflow").view).shape);
+				List<string> pLabels = Ui.Get(() => h.Graph.selectedGraph.edgeList.Cast<TSEdge>().SelectMany(e => e.labelList.Cast<TSEdgeLabel>()).Select(l => l.name).ToList());
+				Assert.Contains("Passed", pLabels);
+				Assert.Contains("Failed", pLabels);
+				Assert.True(BarVisible(h, "m_toolbarWorkflowExecution"));
+				Assert.False(BarVisible(h, "m_toolbarWorkflowConfig"));
+				Assert.False(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
+				Assert.Equal(Gold, Fill(Node(h, "Start")));
+
+				// The engine moves on outside the panel (Start, Edit data checked, Check data run: exit 0), then the host refreshes.
+				IJTXWorkflowExecution3 pExec = h.CommittedJob;
+				Ui.Run(() =>
+				{
+					pExec.RunStep(1, true, false, false, null);
+					pExec.RunStep(2, true, false, false, null);
+					pExec.RunStep(3, false, false, false, null);
+					h.Panel.RefreshJob();
+				});
+				Assert.Equal(Gold, Fill(Node(h, "Publish")));
+				Assert.Equal(Blue, Fill(Node(h, "End")));
+				foreach (string s in new[] { "Start", "Edit data", "Check data", "Fix data" })
+					Assert.Equal(FadedFill, Fill(Node(h, s)));
+			}
+		}
+
+		[Fact]
+		public void ShowJob_ConfiguringJobShowsConfigToolbarAndStepTypes_ResetAndReload()
+		{
+			using (Harness h = new Harness("Configuring job"))
+			{
+				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
+				Assert.False(BarVisible(h, "m_toolbarWorkflowExecution"));
+				Assert.True(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
+				Assert.Equal(Blue, Fill(Node(h, "Start")));
+
+				h.Db.StoreLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID, "<Workflow><Steps><Step StepId=\"2\"><Coordinates X=\"5\" Y=\"6\"/></Step></Steps></Workflow>");
+				Ui.Run(() => h.Panel.ReloadWorkflow(h.ConfiguringJob));
+				TSNode pEdit = Node(h, "Edit data");
+				Assert.Equal(new[] { 1, 5, 6, 100, 50 }, new[] { Nodes(h).Count, pEdit.x, pEdit.y, pEdit.width, pEdit.height });
+
+				Ui.Run(() => h.Panel.SetJob(null));
+				Assert.Empty(Nodes(h));
+				Assert.False(h.Panel.Enabled);
+				Ui.Run(() => h.Panel.SetJob(h.ConfiguringJob));
+				Assert.True(h.Panel.Enabled);
+				Ui.Run(() => h.Panel.SetJobs(new List<IJTXJob> { h.ConfiguringJob, h.CommittedJob }));
+				Assert.Empty(Nodes(h));
+			}
+		}
+
+		[Fact]
+		public void EditJobType_LayoutReadFromAndSavedToTheJobTypeRow()
+		{
+			using (Harness h = new Harness("Data edit"))
+			{
+				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
+				Assert.Equal(7, Nodes(h).Count);
+				string sJobLayout = h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID);
+
+				Drag(h, Node(h, "Publish"), 40, 0);
+				h.Click("SaveWorkflowCommand");
+
+				Assert.Contains("<Step StepId=\"5\" Label=\"Publish\" Width=\"110\" Height=\"50\"", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
+				Assert.Contains("<Coordinates X=\"360\" Y=\"140\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
+				Assert.Equal(sJobLayout, h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+			}
+		}
+
+		[Fact]
+		public void TellHost_JobUpdatedAndInvalidatedReachTheHostWithCaptionTitleTooltipIcon()
+		{
+			using (Harness h = new Harness("Committed job"))
+			{
+				int iUpdated = 0;
+				List<int> pInvalidated = new List<int>();
+				Ui.Run(() =>
+				{
+					h.Panel.OnJobUpdated += (s, e) => iUpdated++;
+					h.Panel.OnJobInvalidated += (s, e) => pInvalidated.Add(e.JobID);
+				});
+				h.Click("CheckCommand");
+				Assert.Equal(1, iUpdated);
+				Assert.Equal("Job updated: Workflow", Ui.Get(() => h.Host.StatusMessage));
+
+				Ui.Run(() => ((IJTXWorkflowExecutionCaller)h.Panel).JobInvalidated(h.CommittedJob.ID));
+				Assert.Equal(new[] { h.CommittedJob.ID }, pInvalidated);
+				Assert.Equal("Job " + h.CommittedJob.ID + " invalidated", Ui.Get(() => h.Host.StatusMessage));
+				ToolStripItem pLabel = Ui.Get(() => Find<ToolStrip>(h.Host).Items[0]);
+				Assert.Equal(new[] { "Workflow", "Workflow", "Workflow" }, new[] { h.Host.Text, pLabel.Text, pLabel.ToolTipText });
+				Assert.NotNull(pLabel.Image);
+			}
+		}
+
+		[Fact]
+		public void StepTypeLibrary_TreeByExecutionTypeAndSearchFilters()
+		{
+			using (Harness h = new Harness("Configuring job"))
+			{
+				Func<string[]> pTree = () => Ui.Get(() => Find<TreeView>(h.Panel).Nodes.Cast<TreeNode>()
+					.Select(f => f.Text + ": " + string.Join(", ", f.Nodes.Cast<TreeNode>().Select(n => n.Text))).ToArray());
+				Assert.Equal(new[] { "Procedural: Start, Edit data, Fix data, Publish, End", "Executables: Check data, Check data (fails)",
+					"Programs: Export report", "Questions: Data approved?", "Files and URLs: Open guidelines" }, pTree());
+				Ui.Run(() => Find<TextBox>(h.Panel).Text = "DATA");
+				Assert.Equal(new[] { "Procedural: Edit data, Fix data", "Executables: Check data, Check data (fails)",
+					"Programs: ", "Questions: Data approved?", "Files and URLs: " }, pTree());
+			}
+		}
+
+		[Fact]
+		public void ValidateWorkflow_ReportsValidAndRepairsAWorkflowThatDiffersFromTheDiagram()
+		{
+			using (Harness h = new Harness("Data edit"))
+			{
+				h.Click("ValidateCommand", Ui.Press(DialogResult.OK));
+				Assert.Contains("The workflow is valid.", Ui.Shown.Single());
+
+				h.JobType.AddStep(h.JobType.GetStep(2).StepTypeID);
+				h.Click("ValidateCommand", Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+				Assert.Contains("The diagram and the stored workflow differ", Ui.Shown[0]);
+				Assert.Contains("The workflow is valid.", Ui.Shown[1]);
+				Assert.Equal(6, h.JobType.GetAllSteps().Length);
+			}
+		}
+
+		[Fact]
+		public void SaveWorkflow_SaveCommandAndThePromptOnLeavingThePanel()
+		{
+			using (Harness h = new Harness("Configuring job"))
+			{
+				Drag(h, Node(h, "Fix data"), 0, -30);
+				h.Click("SaveWorkflowCommand");
+				Assert.Contains("<Coordinates X=\"80\" Y=\"170\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+
+				Drag(h, Node(h, "Fix data"), 0, -30);
+				Ui.Run(() => h.Graph.Focus());
+				Ui.Run(() => Find<ComboBox>(h.Host).Focus(), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+				Assert.Contains("The workflow has changed. Save it?", Ui.Shown[0]);
+				Assert.Contains("<Coordinates X=\"80\" Y=\"200\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+				Assert.Equal("Workflow updated", h.Db.History.Last().Message);
+				Assert.Equal("The job workflow was updated.", Ui.Get(() => h.Host.StatusMessage));
+			}
 		}
 	}
 }

@@ -154,13 +154,23 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 		internal double centerX { get { return m_dCX; } }
 		internal double centerY { get { return m_dCY; } }
 		internal double tolerance { get { return 4 / m_dZoom; } }
-		internal Xf view { get { return new Xf { z = m_dZoom, fz = m_dZoom, cx = m_dCX, cy = m_dCY, mx = ClientSize.Width / 2.0, my = ClientSize.Height / 2.0 }; } }
+		internal Xf view { get { place(); return new Xf { z = m_dZoom, fz = m_dZoom, cx = m_dCX, cy = m_dCY, mx = ClientSize.Width / 2.0, my = ClientSize.Height / 2.0 }; } }
 
 		internal void center(double x, double y)
 		{
 			m_dCX = x;
 			m_dCY = y;
+			m_pGraph.m_bPlaced = m_pGraph.m_pNodes.Count > 0;
 			Invalidate();
+		}
+
+		/// <summary>A graph that gets content after the view was centred on nothing is shown centred on its bounds.</summary>
+		private void place()
+		{
+			if (m_pGraph.m_bPlaced || m_pGraph.m_pNodes.Count == 0)
+				return;
+			TSRect r = m_pGraph.getBoundingRect(true);
+			center((r.left + r.right) / 2.0, (r.top + r.bottom) / 2.0);
 		}
 
 		internal void fitRect(double l, double b, double r, double t, int iMargin)
@@ -173,6 +183,7 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 
 		internal PointF toGraph(Point p)
 		{
+			place();
 			return new PointF((float)((p.X - ClientSize.Width / 2.0) / m_dZoom + m_dCX), (float)(m_dCY - (p.Y - ClientSize.Height / 2.0) / m_dZoom));
 		}
 
@@ -230,8 +241,9 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 				{
 					RectangleF b = l.bounds();
 					RectangleF r = v.R(l.x, l.y, b.Width, b.Height);
-					using (Brush pBack = new SolidBrush(BackColor))
-						g.FillRectangle(pBack, r);
+					if (l.name.Length > 0)
+						using (Brush pBack = new SolidBrush(BackColor))
+							g.FillRectangle(pBack, r);
 					if (f != null)
 						using (Brush pText = new SolidBrush(color(l.view.nameColor)))
 							g.DrawString(l.name, f, pText, r, s_pCentered);

@@ -281,6 +281,7 @@ namespace ESRI.ArcGIS.JTX.TomSawyer
 		internal readonly List<TSNode> m_pNodes = new List<TSNode>();
 		internal readonly List<TSEdge> m_pEdges = new List<TSEdge>();
 		internal readonly TSEditorFactory m_pFactory;
+		internal bool m_bPlaced;
 		private int m_iLastID;
 
 		internal TSDGraph(TSEditorFactory pFactory) { m_pFactory = pFactory; }
@@ -346,6 +347,7 @@ namespace ESRI.ArcGIS.JTX.TomSawyer
 			if (pNode == null || !m_pNodes.Remove(pNode))
 				return false;
 			pNode.selected = false;
+			m_bPlaced &= m_pNodes.Count > 0;
 			foreach (TSEdge e in m_pEdges.FindAll(e => e.m_pSource == pNode || e.m_pTarget == pNode))
 				removeEdge(e);
 			return true;
