@@ -91,6 +91,8 @@ namespace ESRI.ArcGIS.JTXUI
 									    try
 									    {
 										    pStep = pWF.GetStep(iStepID);
+										    if (pStep == null)
+											    throw new ArgumentException("The workflow has no such step.");
 									    }
 									    catch(System.Exception ex)
 									    {
@@ -614,7 +616,8 @@ namespace ESRI.ArcGIS.JTXUI
 		
 		private void Workflow_EnabledChanged(object sender, System.EventArgs e)
 		{
-			if(Enabled == false)
+			// Mono disables the whole window while a modal dialog is shown; that leaves the pane.
+			if(Enabled == false && (Parent == null || Parent.Enabled))
 			{
 				panel2.Visible = false;
 			}

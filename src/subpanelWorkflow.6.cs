@@ -730,6 +730,11 @@ namespace ESRI.ArcGIS.JTXUI
                 //execute the step in unattended mode or not
                 wfExec3.RunStep(stepID, false, m_bUnattendedMode, false, caller);
 
+                //Update the permissions in the toolbar: a step that waits for its check stays current
+                m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+                m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);
+                m_bCanCheckCurrent = CanCheckCurrent(m_jobCache.CachedJob);
+                m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
             }
             catch (Exception ex)
             {

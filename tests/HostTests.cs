@@ -67,21 +67,13 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			return null;
 		}
 
-		/// <summary>Drags a node by the mouse with the select tool, by dx, dy screen pixels.</summary>
+		/// <summary>Drags a node by the mouse with the select tool, by dx, dy in graph units.</summary>
 		internal static void Drag(Harness h, TSNode n, int dx, int dy)
 		{
 			Ui.Run(() =>
 			{
-				h.Graph.centerPageAt(n.x, n.y);
-				h.Graph.zoom(1);
-				Point p = new Point(h.Graph.ClientSize.Width / 2, h.Graph.ClientSize.Height / 2);
-				Type t = typeof(Control);
-				Action<string, int, int, MouseButtons> pMouse = (s, x, y, b) => t.GetMethod(s, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-					.Invoke(h.Graph, new object[] { new MouseEventArgs(b, 1, x, y, 0) });
-				pMouse("OnMouseDown", p.X, p.Y, MouseButtons.Left);
-				pMouse("OnMouseMove", p.X + dx / 2, p.Y + dy / 2, MouseButtons.Left);
-				pMouse("OnMouseMove", p.X + dx, p.Y + dy, MouseButtons.Left);
-				pMouse("OnMouseUp", p.X + dx, p.Y + dy, MouseButtons.Left);
+				Gestures.View(h, n.x, n.y);
+				Gestures.Drag(h, Gestures.At(h, n.x, n.y), Gestures.At(h, n.x + dx, n.y + dy));
 			});
 		}
 
@@ -181,7 +173,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Ui.Run(() => ((IJTXWorkflowExecutionCaller)h.Panel).JobInvalidated(h.CommittedJob.ID));
 				Assert.Equal(new[] { h.CommittedJob.ID }, pInvalidated);
 				Assert.Equal("Job " + h.CommittedJob.ID + " invalidated", Ui.Get(() => h.Host.StatusMessage));
-				ToolStripItem pLabel = Ui.Get(() => Find<ToolStrip>(h.Host).Items[0]);
+				ToolStripItem pLabel = Ui.Get(() => h.Host.Controls.OfType<ToolStrip>().First(t => !(t is StatusStrip)).Items[0]);
 				Assert.Equal(new[] { "Workflow", "Workflow", "Workflow" }, new[] { h.Host.Text, pLabel.Text, pLabel.ToolTipText });
 				Assert.NotNull(pLabel.Image);
 			}
@@ -223,17 +215,18 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		{
 			using (Harness h = new Harness("Configuring job"))
 			{
-				Drag(h, Node(h, "Fix data"), 0, -30);
+				Drag(h, Node(h, "Fix data"), 0, 30);
 				h.Click("SaveWorkflowCommand");
 				Assert.Contains("<Coordinates X=\"80\" Y=\"170\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
 
-				Drag(h, Node(h, "Fix data"), 0, -30);
+				Drag(h, Node(h, "Fix data"), 0, 30);
 				Ui.Run(() => h.Graph.Focus());
 				Ui.Run(() => Find<ComboBox>(h.Host).Focus(), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
 				Assert.Contains("The workflow has changed. Save it?", Ui.Shown[0]);
 				Assert.Contains("<Coordinates X=\"80\" Y=\"200\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
 				Assert.Equal("Workflow updated", h.Db.History.Last().Message);
 				Assert.Equal("The job workflow was updated.", Ui.Get(() => h.Host.StatusMessage));
+				Assert.True(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
 			}
 		}
 	}

@@ -32,7 +32,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			return Ui.Get(() => ((TSEShapeView)Node(h, iStepID).view).backgroundColor);
 		}
 
-		/// <summary>Presses a mouse button on a step, as the user does on the diagram.</summary>
+		/// <summary>Clicks a step, as the user does on the diagram (the right button only presses: its menu item is then clicked).</summary>
 		internal static void Press(Harness h, int iStepID, MouseButtons eButton)
 		{
 			TSNode n = Node(h, iStepID);
@@ -40,8 +40,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				Point o = h.Graph.ClientToGraph(Point.Empty), u = h.Graph.ClientToGraph(new Point(100, 100));
 				Point p = new Point((int)((n.x - o.X) * 100.0 / (u.X - o.X)), (int)((n.y - o.Y) * 100.0 / (u.Y - o.Y)));
-				typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
-					.Invoke(h.Graph, new object[] { new MouseEventArgs(eButton, 1, p.X, p.Y, 0) });
+				foreach (string s in eButton == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseUp" } : new[] { "OnMouseDown" })
+					typeof(Control).GetMethod(s, BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(h.Graph, new object[] { new MouseEventArgs(eButton, 1, p.X, p.Y, 0) });
 			});
 		}
 

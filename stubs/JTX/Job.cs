@@ -222,11 +222,18 @@ namespace ESRI.ArcGIS.JTX
 				s.m_lLastReturnCode = info.ReturnCode;
 			}
 			s.HasBeenExecuted = true;
-			// A self-check step waits, once run, for the user to check it.
+			// A self-check step waits, once run, for the user to check it: the job changed, its workflow did not move.
 			if (!bCheck && s.SelfCheck)
-				Updated(pCaller);
+			{
+				Persist();
+				if (pCaller != null)
+					pCaller.JobUpdated(ID);
+			}
 			else
-				MoveOn(s, pCaller);
+				MoveOn(s, pCaller, bUnattended && !bCheck);
+			// An unattended run asks for default paths only and goes on into a next step that runs by itself.
+			if (bUnattended && !bCheck && !s.SelfCheck && m_model.Current.Count == 1 && m_model.Current[0] != lStepID && m_model.Step(m_model.Current[0]).AutoRun)
+				RunStep(m_model.Current[0], false, true, true, pCaller);
 		}
 
 		/// <summary>Executable steps run their program with the arguments as one command line and wait for its exit code; file steps return the file; URL steps open it.</summary>
@@ -264,7 +271,7 @@ namespace ESRI.ArcGIS.JTX
 		}
 
 		/// <summary>Leaves a finished step by its paths; asks the caller when several lead on.</summary>
-		private void MoveOn(JTXStep s, IJTXWorkflowExecutionCaller pCaller)
+		private void MoveOn(JTXStep s, IJTXWorkflowExecutionCaller pCaller, bool bDefaultsOnly)
 		{
 			List<JTXPath> options = Options(s);
 			List<int> targets = options.Select(p => p.DestStepID).Distinct().ToList();
@@ -272,14 +279,14 @@ namespace ESRI.ArcGIS.JTX
 			if (s.CanSpawnConcurrency && targets.Count > 0)
 			{
 				int[] codes = options.Select(p => p.ReturnCode).Distinct().ToArray();
-				int lCode = codes.Length == 1 ? codes[0] : Ask(pCaller, s);
+				int lCode = codes.Length == 1 ? codes[0] : Ask(pCaller, s, bDefaultsOnly);
 				next = options.Where(p => p.ReturnCode == lCode).Select(p => p.DestStepID).Distinct().ToList();
 			}
 			else if (targets.Count == 1)
 				next.Add(targets[0]);
 			else if (targets.Count > 1)
 			{
-				int lStep = Ask(pCaller, s);
+				int lStep = Ask(pCaller, s, bDefaultsOnly);
 				if (targets.Contains(lStep))
 					next.Add(lStep);
 			}
@@ -299,9 +306,9 @@ namespace ESRI.ArcGIS.JTX
 				pCaller.JobWorkflowCompleted(this);
 		}
 
-		private int Ask(IJTXWorkflowExecutionCaller pCaller, JTXStep s)
+		private int Ask(IJTXWorkflowExecutionCaller pCaller, JTXStep s, bool bDefaultsOnly)
 		{
-			return pCaller == null ? -1 : pCaller.AskNextSteps(this, s.StepID, false);
+			return pCaller == null ? -1 : pCaller.AskNextSteps(this, s.StepID, bDefaultsOnly);
 		}
 
 		private void Updated(IJTXWorkflowExecutionCaller pCaller)

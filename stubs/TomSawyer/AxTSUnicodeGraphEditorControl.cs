@@ -246,7 +246,7 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 							g.FillRectangle(pBack, r);
 					if (f != null)
 						using (Brush pText = new SolidBrush(color(l.view.nameColor)))
-							g.DrawString(l.name, f, pText, r, s_pCentered);
+							g.DrawString(l.name, f, pText, new PointF(r.X + r.Width / 2, r.Y + r.Height / 2), s_pCentered);
 					if (bHandles && l.selected)
 						using (Pen p = new Pen(SystemColors.Highlight) { DashStyle = DashStyle.Dot })
 							g.DrawRectangle(p, r.X, r.Y, r.Width, r.Height);

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ESRI.ArcGIS.JTX;
+using Xunit;
+
+namespace ESRI.ArcGIS.JTXUI.Tests
+{
+	/// <summary>Adding and editing step types from the step-type library tree.</summary>
+	public class StepTypeTests
+	{
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+		static T Field<T>(Harness h, string sName)
+		{
+			return (T)typeof(subpanelWorkflow).GetField(sName, Any).GetValue(h.Panel);
+		}
+
+		/// <summary>Right-clicks a tree node; the step-type menu that pops up (modal) is closed again once shown.</summary>
+		static void RightClick(Harness h, TreeNode n)
+		{
+			Ui.Run(() =>
+			{
+				ContextMenu m = Field<ContextMenu>(h, "contextMenuStepType");
+				Timer t = new Timer { Interval = 200 };
+				t.Tick += (s, e) => { t.Dispose(); typeof(ContextMenu).GetMethod("Hide", Any).Invoke(m, null); };
+				t.Start();
+				typeof(Control).GetMethod("OnMouseClick", Any).Invoke(n.TreeView, new object[] { new MouseEventArgs(MouseButtons.Right, 1, n.Bounds.X + 5, n.Bounds.Y + 5, 0) });
+			});
+		}
+
+		/// <summary>Answers the step-type dialog: types the name, then OK.</summary>
+		static Action<Form> Name(string sName)
+		{
+			return f =>
+			{
+				f.Controls.OfType<TextBox>().First().Text = sName;
+				((Button)f.AcceptButton).PerformClick();
+			};
+		}
+
+		[Fact]
+		public void StepTypes_AddFromTheTreeMenu_EditFromTheMenuAndByDoubleClick()
+		{
+			using (Harness h = new Harness("Data edit"))
+			{
+				TreeView t = Field<TreeView>(h, "treeViewStepTypes");
+				TreeNode pQuestions = Ui.Get(() => t.Nodes[3]);
+				RightClick(h, pQuestions);
+				Ui.Run(() => Field<MenuItem>(h, "menuItem1").PerformClick(), Name("Review done?"));
+				TreeNode pNew = Ui.Get(() => { pQuestions.Expand(); return pQuestions.Nodes[1]; });
+				IJTXStepType pType = h.Db.Config.GetStepTypeByID((int)pNew.Tag);
+				Assert.Equal(new object[] { "Review done?", "Review done?", jtxExecutionType.jtxExecutionTypeQuestion }, new object[] { pNew.Text, pType.Name, pType.ExecutionType });
+
+				RightClick(h, pNew);
+				Ui.Run(() => Field<MenuItem>(h, "menuItem2").PerformClick(), Name("Review finished?"));
+				Assert.Equal(new[] { "Review finished?", "Review finished?" }, new[] { pNew.Text, pType.Name });
+
+				Ui.Run(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(t, new object[] { new TreeNodeMouseClickEventArgs(pNew, MouseButtons.Left, 2, pNew.Bounds.X + 5, pNew.Bounds.Y + 5) }), Name("Approved?"));
+				Assert.Equal(new[] { "Approved?", "Approved?" }, new[] { pNew.Text, pType.Name });
+				Assert.Contains("Edit Step Type", Ui.Shown.Single());
+			}
+		}
+	}
+}
