@@ -326,6 +326,7 @@ namespace ESRI.ArcGIS.JTXUI
         {
           m_pPath.Default = true;
           Cancelled = false;
+          DialogResult = DialogResult.OK;
           Hide();
           return;
         }
@@ -346,6 +347,7 @@ namespace ESRI.ArcGIS.JTXUI
         }
         
         Cancelled = false;
+        DialogResult = DialogResult.OK;
         Hide();
       }
       catch (Exception ex)

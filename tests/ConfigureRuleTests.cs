@@ -97,5 +97,17 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Equal(new[] { 6 }, h.ConfiguringJob.GetAllNextSteps(5));
 			}
 		}
+
+		[Fact]
+		public void ReconnectPath_OntoATextLabelIsPutBack()
+		{
+			using (Harness h = new Harness("Configuring job"))
+			{
+				Point e = ConfigureTests.Along(4, 6, 0.3);
+				ConfigureTests.Do(h, At => { Gestures.Click(h, At(e.X, e.Y)); Gestures.Drag(h, At(170, 65), At(380, 420)); });
+				Assert.NotNull(ConfigureTests.Edge(h, 4, 6));
+				Assert.Equal(new[] { 6 }, h.ConfiguringJob.GetAllNextSteps(4));
+			}
+		}
 	}
 }

@@ -234,6 +234,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 					Assign(f, "Reviewers");
 					((Button)f.AcceptButton).PerformClick();
 				});
+				Assert.True(Ui.Get(() => h.Host.Enabled));
 				Assert.Equal("Rejected", Ui.Get(() => Edge(h, 3, 4).labelList.Cast<TSEdgeLabel>().Single().name));
 				Assert.Equal(new[] { 4 }, h.JobType.GetNextSteps(3, 2));
 				Assert.Equal(new[] { 4 }, h.JobType.GetNextSteps(3, 1));

@@ -152,6 +152,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		[InlineData("User", false, "StepNotYours")]
 		[InlineData("Group", false, "StepAssignedToGroup")]
 		[InlineData("Stale", false, "StepExecError")]
+		[InlineData("NoProgram", false, "StepExecError")]
 		[InlineData("Mandatory", true, "StepNotSkip")]
 		[InlineData("Dependent", true, "StepDependOnStep")]
 		[InlineData("WaitsForJob", true, "StepDependOnJob")]
@@ -163,7 +164,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			using (Harness h = new Harness("Committed job"))
 			{
 				JTXJob pJob = h.CommittedJob;
-				SetCurrent(h, sCase == "Mandatory" ? 3 : sCase == "Dependent" ? 4 : 1);
+				SetCurrent(h, sCase == "Mandatory" || sCase == "NoProgram" ? 3 : sCase == "Dependent" ? 4 : 1);
 				Ui.Run(() =>
 				{
 					if (sCase == "Dependent")
@@ -180,6 +181,8 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 						pJob.GetStep(1).AssignedType = sCase == "User" ? jtxAssignmentType.jtxATUserName : jtxAssignmentType.jtxATGroupName;
 						pJob.GetStep(1).AssignedTo = sCase == "User" ? "bob" : "Reviewers";
 					}
+					if (sCase == "NoProgram")
+						((IJTXStepType)pJob.GetStep(3)).ProgramCalled = "/no/such/program";
 					if (sCase == "Stale")
 						pJob.SetAsCurrentStep(2, null);
 				});
