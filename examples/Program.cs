@@ -16,7 +16,7 @@ namespace WorkflowHost
 		readonly JTXDatabase m_pDatabase;
 		readonly ToolStripComboBox m_pItems = new ToolStripComboBox();
 		readonly List<object> m_pObjects;
-		readonly ToolStripStatusLabel m_pStatus = new ToolStripStatusLabel();
+		readonly ToolStripStatusLabel m_pStatus = new ToolStripStatusLabel("Ready");
 		public readonly subpanelWorkflow Panel;
 
 		public HostForm(JTXDatabase pDatabase, List<object> pObjects)

@@ -38,11 +38,11 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			TSNode n = Node(h, iStepID);
 			Ui.Run(() =>
 			{
-				Point o = h.Graph.ClientToGraph(Point.Empty), u = h.Graph.ClientToGraph(new Point(100, 100));
-				Point p = new Point((int)((n.x - o.X) * 100.0 / (u.X - o.X)), (int)((n.y - o.Y) * 100.0 / (u.Y - o.Y)));
-				foreach (string s in eButton == MouseButtons.Left ? new[] { "OnMouseDown", "OnMouseUp" } : new[] { "OnMouseDown" })
-					typeof(Control).GetMethod(s, BindingFlags.NonPublic | BindingFlags.Instance)
-						.Invoke(h.Graph, new object[] { new MouseEventArgs(eButton, 1, p.X, p.Y, 0) });
+				Point p = Gestures.At(h, n.x, n.y);
+				if (eButton == MouseButtons.Left)
+					Gestures.Click(h, p);
+				else
+					Gestures.Mouse(h, "OnMouseDown", p, eButton);
 			});
 		}
 
