@@ -191,7 +191,7 @@ namespace ESRI.ArcGIS.JTXUI
 				if (pJob.AssignedType == jtxAssignmentType.jtxATUserName)
 					return pJob.AssignedTo.ToUpper() != GetCurrentJTXUser().ToUpper();
 				if (pJob.AssignedType == jtxAssignmentType.jtxATGroupName)
-					return !ConfigurationCache.GetUsersGroups().Exists(g => g.Name == pJob.AssignedTo);
+					return !ConfigurationCache.GetUsersGroups().Exists(g => g.Name.ToUpper() == pJob.AssignedTo.ToUpper());
 				return false;
 			}
 		}

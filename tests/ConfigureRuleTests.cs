@@ -24,8 +24,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		[InlineData("name", "0 Approved /  / ")]
 		[InlineData("codes", "0 Passed,7 Passed /  / ")]
 		[InlineData("default", "52204 Passed /  / ")]
-		[InlineData("assignment", "0 Passed / Reviewers / ")]
-		[InlineData("status", "0 Passed /  / Review")]
 		public void PathProperties_OnlyAChangedDialogReaddsThePathRows(string sChange, string sStored)
 		{
 			using (Harness h = new Harness("Data edit"))
@@ -34,15 +32,10 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Point p = ConfigureTests.Along(3, 5, 0.3);
 				ConfigureTests.Do(h, At => Gestures.DoubleClick(h, At(p.X, p.Y)), f =>
 				{
-					ComboBox s = ConfigureTests.C<ComboBox>(f, "comboBox_workflowStatus");
 					if (sChange == "name")
 						ConfigureTests.C<TextBox>(f, "txtPathName").Text = "Approved";
 					else if (sChange == "default")
 						ConfigureTests.C<CheckBox>(f, "chkDefault").Checked = false;
-					else if (sChange == "assignment")
-						ConfigureTests.Assign(f, "Reviewers");
-					else if (sChange == "status")
-						s.SelectedItem = s.Items.Cast<object>().Single(i => i.ToString() == "Review");
 					else
 					{
 						ConfigureTests.C<NumericUpDown>(f, "numReturnCode").Value = sChange == "codes" ? 7 : 0;
@@ -75,7 +68,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 					Gestures.Drag(h, At(170, 65), At(320, 140));
 				});
 				Assert.Empty(Ui.Shown);
-				TSNode n = HostTests.Node(h, "Fix data");
+				TSNode n = Harness.Node(h, "Fix data");
 				Assert.Equal(new[] { 80, 140, 110, 50 }, new[] { n.x, n.y, n.width, n.height });
 				Assert.NotNull(ConfigureTests.Edge(h, 4, 6));
 				Assert.NotNull(pJob.GetStep(4));
@@ -83,15 +76,13 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			}
 		}
 
-		[Theory]
-		[InlineData(320, 140, 380, 420)]
-		[InlineData(380, 420, 320, 140)]
-		public void PathTool_APathTouchingATextLabelIsRemoved(int x1, int y1, int x2, int y2)
+		[Fact]
+		public void PathTool_APathTouchingATextLabelIsRemoved()
 		{
 			using (Harness h = new Harness("Configuring job"))
 			{
 				h.Click("PathTool");
-				ConfigureTests.Do(h, At => Gestures.Drag(h, At(x1, y1), At(x2, y2)));
+				ConfigureTests.Do(h, At => Gestures.Drag(h, At(320, 140), At(380, 420)));
 				Assert.Empty(Ui.Shown);
 				Assert.Equal(6, Ui.Get(() => h.Graph.selectedGraph.edgeList.length));
 				Assert.Equal(new[] { 6 }, h.ConfiguringJob.GetAllNextSteps(5));

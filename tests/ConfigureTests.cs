@@ -7,8 +7,8 @@ using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
 using ESRI.ArcGIS.JTX.Utilities;
-using ESRI.ArcGIS.JTXUI.Forms;
 using Xunit;
+using static ESRI.ArcGIS.JTXUI.Tests.Harness;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
 {
@@ -39,14 +39,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			}, answers);
 		}
 
-		/// <summary>Picks an assignee (by its shown name) in a dialog's assignment tree.</summary>
-		internal static void Assign(Form f, string sShown)
-		{
-			JobAssignmentTreeDropDown d = C<JobAssignmentTreeDropDown>(f, "assignmentTree");
-			TreeNode n = WorkTests.Field<TreeView>(d, "m_treeAssignees").Nodes.Cast<TreeNode>().SelectMany(x => x.Nodes.Cast<TreeNode>()).Single(x => x.Text == sShown);
-			d.GetType().GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { n });
-		}
-
 		internal static void Raise(Control c, string sMethod, EventArgs e)
 		{
 			typeof(Control).GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
@@ -58,11 +50,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				((IJTXStep)e.sourceNode.userObject).StepID == iFrom && ((IJTXStep)e.targetNode.userObject).StepID == iTo));
 		}
 
-		internal static string Layout(Harness h)
-		{
-			return h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID);
-		}
-
 		[Fact]
 		public void AddStep_DragAStepTypeFromTheTreeOntoTheDiagram()
 		{
@@ -70,14 +57,14 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				Do(h, At =>
 				{
-					TreeView t = HostTests.Find<TreeView>(h.Panel);
+					TreeView t = Gestures.Find<TreeView>(h.Panel);
 					TreeNode n = t.Nodes[0].Nodes.Cast<TreeNode>().Single(x => x.Text == "Publish");
 					t.Nodes[0].Expand();
 					Raise(t, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, n.Bounds.X + 5, n.Bounds.Y + 5, 0));
 					Point p = h.Graph.PointToScreen(At(460, 300));
 					Raise(h.Graph, "OnDragDrop", new DragEventArgs(new DataObject(n.Text), 1, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
 				});
-				TSNode pNew = HostTests.Nodes(h).Last();
+				TSNode pNew = Nodes(h).Last();
 				Assert.Equal(new object[] { "Publish", TSENodeShape.DATABASE, 460, 300, 100, 50 }, new object[] { pNew.name, ((TSEShapeView)pNew.view).shape, pNew.x, pNew.y, pNew.width, pNew.height });
 				IJTXStep pStep = h.ConfiguringJob.GetStep(7);
 				Assert.Same(pStep, pNew.userObject);
@@ -108,7 +95,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				h.Click("TextTool");
 				Do(h, At => Gestures.Click(h, At(420, 250)));
-				TSNode pText = HostTests.Node(h, "New Label");
+				TSNode pText = Node(h, "New Label");
 				Assert.Equal(new object[] { TSENodeShape.TSEShapeText, 420, 250, null }, new object[] { ((TSEShapeView)pText.view).shape, pText.x, pText.y, pText.userObject });
 				Assert.Equal(6, h.ConfiguringJob.GetAllSteps().Length);
 				h.Click("SaveWorkflowCommand");
@@ -145,13 +132,13 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.NotNull(h.ConfiguringJob.GetStep(4));
 
 				Ui.Run(() => Gestures.Key(h, Keys.Delete), Ui.Press(DialogResult.Yes));
-				Assert.DoesNotContain(HostTests.Nodes(h), n => n.name == "Fix data");
+				Assert.DoesNotContain(Nodes(h), n => n.name == "Fix data");
 				Assert.Null(h.ConfiguringJob.GetStep(4));
 				Assert.Null(h.ConfiguringJob.GetPath(3, 4));
 
 				Point p = Along(5, 6, 0.3);
 				Do(h, At => Gestures.Mouse(h, "OnMouseDown", At(p.X, p.Y), MouseButtons.Right));
-				MenuItem pDelete = WorkTests.Field<MenuItem>(h.Panel, "menuDelete");
+				MenuItem pDelete = Gestures.Field<MenuItem>(h.Panel, "menuDelete");
 				Ui.Run(() => pDelete.PerformClick(), Ui.Press(DialogResult.Yes));
 				Assert.Null(Edge(h, 5, 6));
 				Assert.Null(h.ConfiguringJob.GetPath(5, 6));
@@ -165,9 +152,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			using (Harness h = new Harness("Configuring job"))
 			{
 				h.Click("ClearWorkflowCommand", Ui.Press(DialogResult.No));
-				Assert.Equal(7, HostTests.Nodes(h).Count);
+				Assert.Equal(7, Nodes(h).Count);
 				h.Click("ClearWorkflowCommand", Ui.Press(DialogResult.Yes));
-				Assert.Empty(HostTests.Nodes(h));
+				Assert.Empty(Nodes(h));
 				Assert.Equal(0, Ui.Get(() => h.Graph.selectedGraph.edgeList.length));
 				Assert.Empty(h.ConfiguringJob.GetAllSteps());
 				h.Click("SaveWorkflowCommand");
@@ -194,12 +181,12 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				{
 					C<TextBox>(f, "textbox_name").Text = "Edit parcels";
 					C<CheckBox>(f, "checkBox_canSkip").Checked = C<CheckBox>(f, "checkBox_selfCheck").Checked = true;
-					Assign(f, "Ann Editor");
+					Gestures.Assign(f, "Ann Editor");
 					// The details dialog opens from the dialog's own message loop, where its answer can reach it.
 					f.BeginInvoke((MethodInvoker)(() => { C<Button>(f, "button_details").PerformClick(); ((Button)f.AcceptButton).PerformClick(); }));
 				};
 				Do(h, At => Gestures.DoubleClick(h, At(200, 330)), pStep, pDetails);
-				Assert.Equal("Edit parcels", HostTests.Nodes(h).Single(n => ((IJTXStep)n.userObject)?.StepID == 2).name);
+				Assert.Equal("Edit parcels", Node(h, 2).name);
 				IJTXStep4 s4 = (IJTXStep4)h.ConfiguringJob.GetStep(2);
 				Assert.Equal(new object[] { "Edit parcels", true, true, jtxAssignmentType.jtxATUserName, "ann", pReview.ID, 25.0, true, true },
 					new object[] { ((IJTXStep3)s4).StepName, s4.CanSkip, s4.SelfCheck, s4.AssignedType, s4.AssignedTo, s4.StatusID, s4.DefaultPercComplete, s4.AutoRun, s4.CanSpawnConcurrency });
@@ -208,7 +195,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 				// The context menu and the identify tool open the same dialog on the clicked step.
 				Do(h, At => Gestures.Mouse(h, "OnMouseDown", At(80, 140), MouseButtons.Right));
-				MenuItem pProps = WorkTests.Field<MenuItem>(h.Panel, "menuProperties");
+				MenuItem pProps = Gestures.Field<MenuItem>(h.Panel, "menuProperties");
 				Ui.Run(() => pProps.PerformClick(), Ui.Press(DialogResult.Cancel));
 				Assert.Contains("Fix data", Ui.Shown.Single());
 				h.Click("IdentifyTool");
@@ -231,7 +218,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 					C<Button>(f, "AddAddRetCode").PerformClick();
 					ComboBox s = C<ComboBox>(f, "comboBox_workflowStatus");
 					s.SelectedItem = s.Items.Cast<object>().Single(i => i.ToString() == "Review");
-					Assign(f, "Reviewers");
+					Gestures.Assign(f, "Reviewers");
 					((Button)f.AcceptButton).PerformClick();
 				});
 				Assert.True(Ui.Get(() => h.Host.Enabled));

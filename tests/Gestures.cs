@@ -1,10 +1,12 @@
 using System.Drawing;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ESRI.ArcGIS.JTXUI.Forms;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
 {
-	/// <summary>Mouse and key input on the diagram, in client pixels; call them inside Ui.Run.</summary>
+	/// <summary>Mouse and key input on the diagram, in client pixels, and on dialogs; call them inside Ui.Run.</summary>
 	internal static class Gestures
 	{
 		/// <summary>Centres the view on graph (x, y) at zoom 1, so At maps graph points exactly.</summary>
@@ -55,6 +57,31 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		internal static void Key(Harness h, Keys eKey)
 		{
 			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(h.Graph, new object[] { new KeyEventArgs(eKey) });
+		}
+
+		internal static T Field<T>(object o, string sName)
+		{
+			return (T)o.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+
+		/// <summary>The first control of type T inside c, at any depth.</summary>
+		internal static T Find<T>(Control c) where T : Control
+		{
+			foreach (Control child in c.Controls)
+			{
+				T t = child as T ?? Find<T>(child);
+				if (t != null)
+					return t;
+			}
+			return null;
+		}
+
+		/// <summary>Picks an assignee (by its shown name) in a dialog's assignment tree.</summary>
+		internal static void Assign(Form f, string sShown)
+		{
+			JobAssignmentTreeDropDown d = Find<JobAssignmentTreeDropDown>(f);
+			TreeNode n = Field<TreeView>(d, "m_treeAssignees").Nodes.Cast<TreeNode>().SelectMany(x => x.Nodes.Cast<TreeNode>()).Single(x => x.Text == sShown);
+			d.GetType().GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(d, new object[] { n });
 		}
 	}
 }

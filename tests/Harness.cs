@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.AxTomSawyer;
+using ESRI.ArcGIS.JTX.TomSawyer;
+using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
+using ESRI.ArcGIS.JTX.Utilities;
 using Infragistics.Win.UltraWinToolbars;
 using WorkflowHost;
 
@@ -15,6 +20,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 	/// </summary>
 	public class Harness : IDisposable
 	{
+		/// <summary>The fill of a current step.</summary>
+		internal static readonly int Gold = ColorTranslator.ToWin32(Color.Gold);
+
 		public readonly List<object> Items = new List<object>();
 		public JTXDatabase Db;
 		public HostForm Host;
@@ -36,6 +44,32 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		public JTXJob ConfiguringJob { get { return (JTXJob)Items[0]; } }
 		public JTXJob CommittedJob { get { return (JTXJob)Items[1]; } }
 		public JTXJobType JobType { get { return (JTXJobType)Items[2]; } }
+
+		internal static List<TSNode> Nodes(Harness h)
+		{
+			return Ui.Get(() => h.Graph.selectedGraph.nodeList.Cast<TSNode>().ToList());
+		}
+
+		internal static TSNode Node(Harness h, string sName)
+		{
+			return Nodes(h).Single(n => n.name == sName);
+		}
+
+		internal static TSNode Node(Harness h, int iStepID)
+		{
+			return Nodes(h).Single(n => (n.userObject as IJTXStep)?.StepID == iStepID);
+		}
+
+		internal static int Fill(TSNode n)
+		{
+			return ((TSEShapeView)n.view).backgroundColor;
+		}
+
+		/// <summary>The stored layout of the job being configured.</summary>
+		internal static string Layout(Harness h)
+		{
+			return h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID);
+		}
 
 		/// <summary>Lets the UI thread run its timers (the toolbar refresh) for a while.</summary>
 		public static void Pump(int iMilliseconds = 600)

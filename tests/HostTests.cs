@@ -10,12 +10,13 @@ using ESRI.ArcGIS.JTX.Utilities;
 using Infragistics.Win.UltraWinToolbars;
 using WorkflowHost;
 using Xunit;
+using static ESRI.ArcGIS.JTXUI.Tests.Harness;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
 {
 	public class HostTests
 	{
-		static readonly int Gold = ColorTranslator.ToWin32(Color.Gold), Blue = ColorTranslator.ToWin32(Color.LightSteelBlue);
+		static readonly int Blue = ColorTranslator.ToWin32(Color.LightSteelBlue);
 		const int FadedFill = 0xFAE0CC;
 
 		[Fact]
@@ -36,35 +37,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			Ui.Run(() => pHost.Dispose());
 		}
 
-		internal static List<TSNode> Nodes(Harness h)
-		{
-			return Ui.Get(() => h.Graph.selectedGraph.nodeList.Cast<TSNode>().ToList());
-		}
-
-		internal static TSNode Node(Harness h, string sName)
-		{
-			return Nodes(h).Single(n => n.name == sName);
-		}
-
-		internal static int Fill(TSNode n)
-		{
-			return ((TSEShapeView)n.view).backgroundColor;
-		}
-
 		internal static bool BarVisible(Harness h, string sBar)
 		{
 			return Ui.Get(() => h.Panel.Controls.OfType<UltraToolbarsDockArea>().First().ToolbarsManager.Toolbars[sBar].Visible);
-		}
-
-		internal static T Find<T>(Control c) where T : Control
-		{
-			foreach (Control child in c.Controls)
-			{
-				T t = child as T ?? Find<T>(child);
-				if (t != null)
-					return t;
-			}
-			return null;
 		}
 
 		/// <summary>Drags a node by the mouse with the select tool, by dx, dy in graph units.</summary>
@@ -92,7 +67,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Contains("Failed", pLabels);
 				Assert.True(BarVisible(h, "m_toolbarWorkflowExecution"));
 				Assert.False(BarVisible(h, "m_toolbarWorkflowConfig"));
-				Assert.False(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
+				Assert.False(Ui.Get(() => Gestures.Find<TreeView>(h.Panel).Visible));
 				Assert.Equal(Gold, Fill(Node(h, "Start")));
 
 				// The engine moves on outside the panel (Start, Edit data checked, Check data run: exit 0), then the host refreshes.
@@ -118,7 +93,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
 				Assert.False(BarVisible(h, "m_toolbarWorkflowExecution"));
-				Assert.True(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
+				Assert.True(Ui.Get(() => Gestures.Find<TreeView>(h.Panel).Visible));
 				Assert.Equal(Blue, Fill(Node(h, "Start")));
 
 				h.Db.StoreLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID, "<Workflow><Steps><Step StepId=\"2\"><Coordinates X=\"5\" Y=\"6\"/></Step></Steps></Workflow>");
@@ -143,14 +118,14 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
 				Assert.Equal(7, Nodes(h).Count);
-				string sJobLayout = h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID);
+				string sJobLayout = Layout(h);
 
 				Drag(h, Node(h, "Publish"), 40, 0);
 				h.Click("SaveWorkflowCommand");
 
 				Assert.Contains("<Step StepId=\"5\" Label=\"Publish\" Width=\"110\" Height=\"50\"", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
 				Assert.Contains("<Coordinates X=\"360\" Y=\"140\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
-				Assert.Equal(sJobLayout, h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+				Assert.Equal(sJobLayout, Layout(h));
 			}
 		}
 
@@ -184,11 +159,11 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		{
 			using (Harness h = new Harness("Configuring job"))
 			{
-				Func<string[]> pTree = () => Ui.Get(() => Find<TreeView>(h.Panel).Nodes.Cast<TreeNode>()
+				Func<string[]> pTree = () => Ui.Get(() => Gestures.Find<TreeView>(h.Panel).Nodes.Cast<TreeNode>()
 					.Select(f => f.Text + ": " + string.Join(", ", f.Nodes.Cast<TreeNode>().Select(n => n.Text))).ToArray());
 				Assert.Equal(new[] { "Procedural: Start, Edit data, Fix data, Publish, End", "Executables: Check data, Check data (fails)",
 					"Programs: Export report", "Questions: Data approved?", "Files and URLs: Open guidelines" }, pTree());
-				Ui.Run(() => Find<TextBox>(h.Panel).Text = "DATA");
+				Ui.Run(() => Gestures.Find<TextBox>(h.Panel).Text = "DATA");
 				Assert.Equal(new[] { "Procedural: Edit data, Fix data", "Executables: Check data, Check data (fails)",
 					"Programs: ", "Questions: Data approved?", "Files and URLs: " }, pTree());
 			}
@@ -217,16 +192,16 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			{
 				Drag(h, Node(h, "Fix data"), 0, 30);
 				h.Click("SaveWorkflowCommand");
-				Assert.Contains("<Coordinates X=\"80\" Y=\"170\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+				Assert.Contains("<Coordinates X=\"80\" Y=\"170\" />", Layout(h));
 
 				Drag(h, Node(h, "Fix data"), 0, 30);
 				Ui.Run(() => h.Graph.Focus());
-				Ui.Run(() => Find<ComboBox>(h.Host).Focus(), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+				Ui.Run(() => Gestures.Find<ComboBox>(h.Host).Focus(), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
 				Assert.Contains("The workflow has changed. Save it?", Ui.Shown[0]);
-				Assert.Contains("<Coordinates X=\"80\" Y=\"200\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+				Assert.Contains("<Coordinates X=\"80\" Y=\"200\" />", Layout(h));
 				Assert.Equal("Workflow updated", h.Db.History.Last().Message);
 				Assert.Equal("The job workflow was updated.", Ui.Get(() => h.Host.StatusMessage));
-				Assert.True(Ui.Get(() => Find<TreeView>(h.Panel).Visible));
+				Assert.True(Ui.Get(() => Gestures.Find<TreeView>(h.Panel).Visible));
 			}
 		}
 	}

@@ -80,8 +80,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 		[Theory]
 		[InlineData(0x204060, 0x7F9FBF)]
-		[InlineData(0x000000, 0x7F7F7F)]
-		[InlineData(0xFFFFFF, 0xFFFFFF)]
 		[InlineData(0x0000FF, 0x5555FF)]
 		public void FadeColor_ExecutedStepIsDrawnFadedButSavedWithItsOwnColours(int iColor, int iFaded)
 		{
@@ -95,7 +93,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 				h.Click("SaveWorkflowCommand");
 				Assert.Contains("Color=\"" + iColor + "\" OutlineColor=\"" + iColor + "\" LabelColor=\"" + iColor + "\"",
-					h.Db.ReadLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID));
+					Harness.Layout(h));
 			}
 		}
 

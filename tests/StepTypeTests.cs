@@ -12,17 +12,12 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 	{
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 
-		static T Field<T>(Harness h, string sName)
-		{
-			return (T)typeof(subpanelWorkflow).GetField(sName, Any).GetValue(h.Panel);
-		}
-
 		/// <summary>Right-clicks a tree node; the step-type menu that pops up (modal) is closed again once shown.</summary>
 		static void RightClick(Harness h, TreeNode n)
 		{
 			Ui.Run(() =>
 			{
-				ContextMenu m = Field<ContextMenu>(h, "contextMenuStepType");
+				ContextMenu m = Gestures.Field<ContextMenu>(h.Panel, "contextMenuStepType");
 				Timer t = new Timer { Interval = 200 };
 				t.Tick += (s, e) => { t.Dispose(); typeof(ContextMenu).GetMethod("Hide", Any).Invoke(m, null); };
 				t.Start();
@@ -45,16 +40,16 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		{
 			using (Harness h = new Harness("Data edit"))
 			{
-				TreeView t = Field<TreeView>(h, "treeViewStepTypes");
+				TreeView t = Gestures.Field<TreeView>(h.Panel, "treeViewStepTypes");
 				TreeNode pQuestions = Ui.Get(() => t.Nodes[3]);
 				RightClick(h, pQuestions);
-				Ui.Run(() => Field<MenuItem>(h, "menuItem1").PerformClick(), Name("Review done?"));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem1").PerformClick(), Name("Review done?"));
 				TreeNode pNew = Ui.Get(() => { pQuestions.Expand(); return pQuestions.Nodes[1]; });
 				IJTXStepType pType = h.Db.Config.GetStepTypeByID((int)pNew.Tag);
 				Assert.Equal(new object[] { "Review done?", "Review done?", jtxExecutionType.jtxExecutionTypeQuestion }, new object[] { pNew.Text, pType.Name, pType.ExecutionType });
 
 				RightClick(h, pNew);
-				Ui.Run(() => Field<MenuItem>(h, "menuItem2").PerformClick(), Name("Review finished?"));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem2").PerformClick(), Name("Review finished?"));
 				Assert.Equal(new[] { "Review finished?", "Review finished?" }, new[] { pNew.Text, pType.Name });
 
 				Ui.Run(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(t, new object[] { new TreeNodeMouseClickEventArgs(pNew, MouseButtons.Left, 2, pNew.Bounds.X + 5, pNew.Bounds.Y + 5) }), Name("Approved?"));

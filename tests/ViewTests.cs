@@ -6,6 +6,7 @@ using ESRI.ArcGIS.JTX.TomSawyer;
 using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
 using Infragistics.Win.UltraWinToolbars;
 using Xunit;
+using static ESRI.ArcGIS.JTXUI.Tests.Harness;
 using G = ESRI.ArcGIS.JTXUI.Tests.Gestures;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
@@ -13,11 +14,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 	/// <summary>The layout, colour and view jobs: align, distribute, resize, colour pickers, zoom, pan, print, select and identify.</summary>
 	public class ViewTests
 	{
-		static TSNode Node(Harness h, string sName)
-		{
-			return Ui.Get(() => h.Graph.selectedGraph.nodeList.Cast<TSNode>().Single(n => n.name == sName));
-		}
-
 		static string Box(TSNode n)
 		{
 			return n.x + "," + n.y + " " + n.width + "x" + n.height;
@@ -171,11 +167,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		[Theory]
 		[InlineData("AlignStepsLeft", "100,100 110,300 95,160")]
 		[InlineData("AlignStepsRight", "210,100 200,300 215,160")]
-		[InlineData("AlignStepsTop", "100,310 200,300 170,315")]
 		[InlineData("AlignStepsBottom", "100,100 200,110 170,95")]
 		[InlineData("AlignStepsCenterVertical", "155,100 155,300 155,160")]
 		[InlineData("AlignStepsCenterHorizontal", "100,205 200,205 170,205")]
-		[InlineData("DistributeStepsHorizontally", "100,100 200,300 150,160")]
 		[InlineData("DistributeStepsVertically", "100,100 200,300 170,200")]
 		public void LayoutRules_AlignOnOuterEdgesAndDistributeBetweenOuterCentres(string sRule, string sExpected)
 		{

@@ -116,7 +116,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 				h.Click("CheckCommand", f => { ((ChooseNext)f).OptionList.SelectedIndex = 1; ((Button)f.AcceptButton).PerformClick(); });
 				Assert.Equal(new[] { 4 }, h.CommittedJob.GetCurrentSteps());
-				Assert.Equal(WorkTests.s_iGold, WorkTests.Fill(h, 4));
+				Assert.Equal(Harness.Gold, Harness.Fill(Harness.Node(h, 4)));
 			}
 		}
 
@@ -198,9 +198,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		/// <summary>The assignees each dialog offers: "on"/"off", the tree's items, and the assignee shown.</summary>
 		static string Offered(Form f)
 		{
-			JobAssignmentTreeDropDown t = HostTests.Find<JobAssignmentTreeDropDown>(f);
+			JobAssignmentTreeDropDown t = Gestures.Find<JobAssignmentTreeDropDown>(f);
 			string s = t.Enabled ? "on" : "off";
-			foreach (TreeNode pFolder in WorkTests.Field<TreeView>(t, "m_treeAssignees").Nodes)
+			foreach (TreeNode pFolder in Gestures.Field<TreeView>(t, "m_treeAssignees").Nodes)
 				foreach (TreeNode pNode in pFolder.Nodes)
 					s += "," + pNode.Text;
 			f.DialogResult = DialogResult.Cancel;
@@ -232,7 +232,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				});
 				WorkTests.Press(h, 5, MouseButtons.Left);
 				h.Click("AssignCommand", f => sAssign = Offered(f));
-				Ui.Run(() => WorkTests.Field<MenuItem>(h.Panel, "menuProperties").PerformClick(), f => sProperties = Offered(f));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuProperties").PerformClick(), f => sProperties = Offered(f));
 				Assert.Equal(sOffered, sAssign);
 				Assert.Equal(sOffered, sProperties);
 			}

@@ -1,37 +1,16 @@
-using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.TomSawyer;
-using ESRI.ArcGIS.JTX.TomSawyer.ExtFactoryEx;
 using ESRI.ArcGIS.JTX.Utilities;
-using ESRI.ArcGIS.JTXUI.Forms;
 using Xunit;
+using static ESRI.ArcGIS.JTXUI.Tests.Harness;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
 {
 	/// <summary>The Work jobs: commit, run, check, start, set current, assign and percent complete.</summary>
 	public class WorkTests
 	{
-		internal static readonly int s_iGold = ColorTranslator.ToWin32(Color.Gold);
-
-		internal static TSNode Node(Harness h, int iStepID)
-		{
-			return Ui.Get(() =>
-			{
-				foreach (TSNode n in h.Graph.selectedGraph.nodeList)
-					if (n.userObject is IJTXStep && ((IJTXStep)n.userObject).StepID == iStepID)
-						return n;
-				return null;
-			});
-		}
-
-		internal static int Fill(Harness h, int iStepID)
-		{
-			return Ui.Get(() => ((TSEShapeView)Node(h, iStepID).view).backgroundColor);
-		}
-
 		/// <summary>Clicks a step, as the user does on the diagram (the right button only presses: its menu item is then clicked).</summary>
 		internal static void Press(Harness h, int iStepID, MouseButtons eButton)
 		{
@@ -44,26 +23,6 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				else
 					Gestures.Mouse(h, "OnMouseDown", p, eButton);
 			});
-		}
-
-		internal static T Field<T>(object o, string sName)
-		{
-			return (T)o.GetType().GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-		}
-
-		/// <summary>An answer that picks an assignee (by its shown name) in a dialog's assignment tree, then OK.</summary>
-		internal static Action<Form> Assign(string sShown)
-		{
-			return f =>
-			{
-				foreach (Control c in f.Controls)
-					if (c is JobAssignmentTreeDropDown)
-						foreach (TreeNode pFolder in Field<TreeView>(c, "m_treeAssignees").Nodes)
-							foreach (TreeNode pNode in pFolder.Nodes)
-								if (pNode.Text == sShown)
-									c.GetType().GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { pNode });
-				((Button)f.AcceptButton).PerformClick();
-			};
 		}
 
 		[Fact]
@@ -89,7 +48,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Equal("Working", pJob.Status.Name);
 				Assert.Contains(h.Db.History, e => e.JobID == pJob.ID && e.Message == "Workflow committed");
 				Assert.True(HostTests.BarVisible(h, "m_toolbarWorkflowExecution"));
-				Assert.Equal(s_iGold, Fill(h, 1));
+				Assert.Equal(Gold, Fill(Node(h, 1)));
 			}
 		}
 
@@ -104,8 +63,8 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				h.Click("RunCommand");
 				Assert.Empty(Ui.Shown);
 				Assert.Equal(new[] { 5 }, h.CommittedJob.GetCurrentSteps());
-				Assert.Equal(s_iGold, Fill(h, 5));
-				Assert.NotEqual(s_iGold, Fill(h, 3));
+				Assert.Equal(Gold, Fill(Node(h, 5)));
+				Assert.NotEqual(Gold, Fill(Node(h, 3)));
 			}
 		}
 
@@ -117,8 +76,8 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				h.Click("CheckCommand");
 				Assert.True(h.CommittedJob.GetStep(1).HasBeenExecuted);
 				Assert.Equal(new[] { 2 }, h.CommittedJob.GetCurrentSteps());
-				Assert.Equal(s_iGold, Fill(h, 2));
-				Assert.NotEqual(s_iGold, Fill(h, 1));
+				Assert.Equal(Gold, Fill(Node(h, 2)));
+				Assert.NotEqual(Gold, Fill(Node(h, 1)));
 			}
 		}
 
@@ -141,12 +100,12 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			using (Harness h = new Harness("Committed job"))
 			{
 				Press(h, 4, MouseButtons.Right);
-				MenuItem pMenu = Field<MenuItem>(h.Panel, "menuSetCurrentStep");
+				MenuItem pMenu = Gestures.Field<MenuItem>(h.Panel, "menuSetCurrentStep");
 				Assert.True(Ui.Get(() => pMenu.Visible));
 				Ui.Run(() => pMenu.PerformClick());
 				Assert.Equal(new[] { 4 }, h.CommittedJob.GetCurrentSteps());
-				Assert.Equal(s_iGold, Fill(h, 4));
-				Assert.NotEqual(s_iGold, Fill(h, 1));
+				Assert.Equal(Gold, Fill(Node(h, 4)));
+				Assert.NotEqual(Gold, Fill(Node(h, 1)));
 			}
 		}
 
@@ -156,7 +115,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			using (Harness h = new Harness("Committed job"))
 			{
 				Press(h, 5, MouseButtons.Left);
-				h.Click("AssignCommand", Assign("Bob Reviewer"));
+				h.Click("AssignCommand", f => { Gestures.Assign(f, "Bob Reviewer"); ((Button)f.AcceptButton).PerformClick(); });
 				IJTXStep pStep = h.CommittedJob.GetStep(5);
 				Assert.Equal(jtxAssignmentType.jtxATUserName, pStep.AssignedType);
 				Assert.Equal("bob", pStep.AssignedTo);

@@ -21,8 +21,6 @@ namespace ESRI.ArcGIS.JTX
 	public class JTXNotificationTypeSet : JTXSet<IJTXNotificationType>, IJTXNotificationTypeSet { public JTXNotificationTypeSet(IEnumerable<IJTXNotificationType> i) : base(i) { } }
 	public class JTXActivityTypeSet : JTXSet<IJTXActivityType>, IJTXActivityTypeSet { public JTXActivityTypeSet(IEnumerable<IJTXActivityType> i) : base(i) { } }
 	public class JTXStepTypeSet : JTXSet<IJTXStepType>, IJTXStepTypeSet { public JTXStepTypeSet(IEnumerable<IJTXStepType> i) : base(i) { } }
-	public class JTXJobTypeSet : JTXSet<IJTXJobType>, IJTXJobTypeSet { public JTXJobTypeSet(IEnumerable<IJTXJobType> i) : base(i) { } }
-	public class JTXWorkflowSet : JTXSet<IJTXWorkflow>, IJTXWorkflowSet { public JTXWorkflowSet(IEnumerable<IJTXWorkflow> i) : base(i) { } }
 	public class JTXStepSet : JTXSet<IJTXStep>, IJTXStepSet { public JTXStepSet(IEnumerable<IJTXStep> i) : base(i) { } }
 	public class JTXJobHoldSet : JTXSet<IJTXJobHold>, IJTXJobHoldSet { public JTXJobHoldSet(IEnumerable<IJTXJobHold> i) : base(i) { } }
 	public class JTXJobDependencySet : JTXSet<IJTXJobDependency>, IJTXJobDependencySet { public JTXJobDependencySet(IEnumerable<IJTXJobDependency> i) : base(i) { } }
@@ -61,20 +59,13 @@ namespace ESRI.ArcGIS.JTX
 
 		internal int NewID() { return m_iNextID++; }
 
-		/// <summary>The object handed out for a stored item: loaded once, then the same until Reopen.</summary>
+		/// <summary>The object handed out for a stored item: loaded once, then the same object.</summary>
 		internal static T Open<T>(Dictionary<int, T> stored, Dictionary<int, T> open, int lID) where T : JTXWorkflowConfig
 		{
 			T o, s;
 			if (!open.TryGetValue(lID, out o) && stored.TryGetValue(lID, out s))
 				open[lID] = o = (T)s.LoadCopy();
 			return o;
-		}
-
-		/// <summary>Drops every loaded job, job type and workflow: later loads read what was saved and stored.</summary>
-		public void Reopen()
-		{
-			m_openDefinitions.Clear();
-			Jobs.m_open.Clear();
 		}
 
 		/// <summary>The user the engine works for: the account running the program.</summary>
@@ -91,7 +82,7 @@ namespace ESRI.ArcGIS.JTX
 		public void StoreLayout(string sTable, int lID, string sXml)
 		{
 			ITable pTable = m_workspace.OpenTable(sTable);
-			IRow pRow = pTable.Update(KeyFilter(sTable, lID), false).NextRow() ?? (IRow)pTable.CreateRowBuffer();
+			IRow pRow = KeyRow(pTable.Update(null, false), pTable, sTable, lID) ?? (IRow)pTable.CreateRowBuffer();
 			pRow.set_Value(pTable.Fields.FindField(KeyField(sTable)), lID);
 			pRow.set_Value(pTable.Fields.FindField(BlobField(sTable)), new JTXBlobHelperClass().StringToStream(sXml));
 			pRow.Store();
@@ -101,13 +92,21 @@ namespace ESRI.ArcGIS.JTX
 		public string ReadLayout(string sTable, int lID)
 		{
 			ITable pTable = m_workspace.OpenTable(sTable);
-			IRow pRow = pTable.Search(KeyFilter(sTable, lID), false).NextRow();
+			IRow pRow = KeyRow(pTable.Search(null, false), pTable, sTable, lID);
 			return pRow == null ? null : new JTXBlobHelperClass().StreamToString((IMemoryBlobStream)pRow.get_Value(pTable.Fields.FindField(BlobField(sTable))));
 		}
 
 		private static string KeyField(string sTable) { return sTable == Constants.JTX_TABLE_JOB_BLOB ? "JOBID" : "JOBTYPEID"; }
 		private static string BlobField(string sTable) { return sTable == Constants.JTX_TABLE_JOB_BLOB ? Constants.FIELD_JOB_BLOB : Constants.FIELD_JOBTYPE_BLOB; }
-		private static IQueryFilter KeyFilter(string sTable, int lID) { return new QueryFilter { WhereClause = KeyField(sTable) + "=" + lID }; }
+
+		private static IRow KeyRow(ICursor pCursor, ITable pTable, string sTable, int lID)
+		{
+			int iKey = pTable.Fields.FindField(KeyField(sTable));
+			for (IRow pRow = pCursor.NextRow(); pRow != null; pRow = pCursor.NextRow())
+				if (Convert.ToInt32(pRow.get_Value(iKey)) == lID)
+					return pRow;
+			return null;
+		}
 
 		/// <summary>Replaces [NAME] tokens of a template with the job's and the property set's values.</summary>
 		internal static string Expand(string sTemplate, IJTXJob pJob, IPropertySet pProps)
@@ -159,7 +158,6 @@ namespace ESRI.ArcGIS.JTX
 		internal readonly List<IJTXUser> m_users = new List<IJTXUser>();
 		internal readonly List<IJTXPrivilege> m_privileges = new List<IJTXPrivilege>();
 		public IJTXUserSet Users { get { return new JTXUserSet(m_users); } }
-		public IJTXPrivilegeSet Privileges { get { return new JTXPrivilegeSet(m_privileges); } }
 	}
 
 	public class JTXUser : IJTXUser
@@ -228,20 +226,8 @@ namespace ESRI.ArcGIS.JTX
 		public IJTXUserSet Users { get { return new JTXUserSet(m_users); } }
 		public IJTXUserGroupSet UserGroups { get { return new JTXUserGroupSet(m_groups); } }
 		public IJTXStatusSet Statuses { get { return new JTXStatusSet(m_statuses); } }
-		public IJTXPrivilegeSet Privileges { get { return new JTXPrivilegeSet(m_privileges); } }
 		public IJTXNotificationTypeSet NotificationTypes { get { return new JTXNotificationTypeSet(m_notificationTypes); } }
 		public IJTXActivityTypeSet ActivityTypes { get { return new JTXActivityTypeSet(m_activityTypes); } }
-		public IJTXJobTypeSet JobTypes { get { return new JTXJobTypeSet(Definitions<IJTXJobType>()); } }
-		public IJTXWorkflowSet Workflows { get { return new JTXWorkflowSet(Definitions<IJTXWorkflow>()); } }
-
-		private List<T> Definitions<T>()
-		{
-			List<T> list = new List<T>();
-			foreach (JTXWorkflow w in m_db.m_definitions.Values)
-				if ((w is JTXJobType) == (typeof(T) == typeof(IJTXJobType)))
-					list.Add((T)(object)Definition(w.ID));
-			return list;
-		}
 
 		public IJTXStepType GetStepTypeByID(int lID) { return m_stepTypes.Find(t => t.ID == lID); }
 		public IJTXUser GetUser(string sUserName) { return m_users.Find(u => Same(u.UserName, sUserName)); }
@@ -250,8 +236,6 @@ namespace ESRI.ArcGIS.JTX
 		public IJTXStatus GetStatusByID(int lID) { return m_statuses.Find(s => s.ID == lID); }
 		public IJTXNotificationType GetNotificationType(string sName) { return m_notificationTypes.Find(n => Same(n.Name, sName)); }
 		public IJTXActivityType GetActivityType(string sName) { return m_activityTypes.Find(a => Same(a.Name, sName)); }
-		public IJTXJobType GetJobType(int lID) { return Definition(lID) as JTXJobType; }
-		public IJTXWorkflow GetWorkflow(int lID) { return Definition(lID) as JTXWorkflow; }
 		public string GetSetting(string sName) { string s; return m_settings.TryGetValue(sName, out s) ? s : null; }
 
 		private JTXWorkflow Definition(int lID) { return JTXDatabase.Open(m_db.m_definitions, m_db.m_openDefinitions, lID); }

@@ -18,8 +18,6 @@ namespace ESRI.ArcGIS.JTX
 	public interface IJTXNotificationTypeSet : IJTXSet<IJTXNotificationType> { }
 	public interface IJTXActivityTypeSet : IJTXSet<IJTXActivityType> { }
 	public interface IJTXStepTypeSet : IJTXSet<IJTXStepType> { }
-	public interface IJTXJobTypeSet : IJTXSet<IJTXJobType> { }
-	public interface IJTXWorkflowSet : IJTXSet<IJTXWorkflow> { }
 	public interface IJTXStepSet : IJTXSet<IJTXStep> { }
 	public interface IJTXJobHoldSet : IJTXSet<IJTXJobHold> { }
 	public interface IJTXDatabase
@@ -38,11 +36,8 @@ namespace ESRI.ArcGIS.JTX
 		IJTXUserSet Users { get; }
 		IJTXUserGroupSet UserGroups { get; }
 		IJTXStatusSet Statuses { get; }
-		IJTXPrivilegeSet Privileges { get; }
 		IJTXNotificationTypeSet NotificationTypes { get; }
 		IJTXActivityTypeSet ActivityTypes { get; }
-		IJTXJobTypeSet JobTypes { get; }
-		IJTXWorkflowSet Workflows { get; }
 		IJTXStepType GetStepTypeByID(int lID);
 		IJTXUser GetUser(string sUserName);
 		IJTXUserGroup GetUserGroup(string sName);
@@ -50,8 +45,6 @@ namespace ESRI.ArcGIS.JTX
 		IJTXStatus GetStatusByID(int lID);
 		IJTXNotificationType GetNotificationType(string sName);
 		IJTXActivityType GetActivityType(string sName);
-		IJTXJobType GetJobType(int lID);
-		IJTXWorkflow GetWorkflow(int lID);
 		/// <summary>A configuration setting by name; null when not set.</summary>
 		string GetSetting(string sName);
 	}
@@ -76,7 +69,6 @@ namespace ESRI.ArcGIS.JTX
 		int ID { get; }
 		string Name { get; }
 		IJTXUserSet Users { get; }
-		IJTXPrivilegeSet Privileges { get; }
 	}
 
 	public interface IJTXPrivilege { int ID { get; } string Name { get; } }

@@ -84,7 +84,6 @@ namespace ESRI.ArcGIS.JTX
 			return h;
 		}
 
-		public void ReleaseHold(IJTXJobHold pHold) { m_db.Jobs.m_holds.Remove((JTXJobHold)pHold); }
 
 		public void SetCurrentStepPercentageComplete(double dPercent)
 		{
