@@ -764,11 +764,13 @@ namespace ESRI.ArcGIS.JTXUI
 					{
 						contextMenuStepType.MenuItems[0].Tag = nodeInfo.Node;
 						contextMenuStepType.MenuItems[1].Enabled = false;
+						contextMenuStepType.MenuItems[1].Tag = null;
 					}
 					else
 					{
 						contextMenuStepType.MenuItems[1].Enabled = true;
 						contextMenuStepType.MenuItems[1].Tag = nodeInfo.Node;
+						contextMenuStepType.MenuItems[0].Tag = null;
 					}
 					contextMenuStepType.Show((System.Windows.Forms.Control)treeViewStepTypes, e.Location);
 				}
