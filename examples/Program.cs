@@ -17,6 +17,8 @@ namespace WorkflowHost
 		readonly ToolStripComboBox m_pItems = new ToolStripComboBox();
 		readonly List<object> m_pObjects;
 		readonly ToolStripStatusLabel m_pStatus = new ToolStripStatusLabel("Ready");
+		// The last job event the panel raised, beside the panel's own status message.
+		readonly ToolStripStatusLabel m_pEvent = new ToolStripStatusLabel();
 		public readonly subpanelWorkflow Panel;
 
 		public HostForm(JTXDatabase pDatabase, List<object> pObjects)
@@ -42,10 +44,11 @@ namespace WorkflowHost
 			Controls.Add(pBar);
 			StatusStrip pStatusBar = new StatusStrip();
 			pStatusBar.Items.Add(m_pStatus);
+			pStatusBar.Items.Add(m_pEvent);
 			Controls.Add(pStatusBar);
 			Panel.Attach(this);
-			Panel.OnJobUpdated += (s, e) => m_pStatus.Text = "Job updated: " + Panel.Title;
-			Panel.OnJobInvalidated += (s, e) => m_pStatus.Text = "Job " + e.JobID + " invalidated";
+			Panel.OnJobUpdated += (s, e) => m_pEvent.Text = "Job updated: " + Panel.Title;
+			Panel.OnJobInvalidated += (s, e) => m_pEvent.Text = "Job " + e.JobID + " invalidated";
 		}
 
 		/// <summary>Selects a job or a job type by its name (or ID), or the first item.</summary>
@@ -71,6 +74,7 @@ namespace WorkflowHost
 
 		public IJTXDatabase CurrentDatabase { get { return m_pDatabase; } }
 		public string StatusMessage { get { return m_pStatus.Text; } set { m_pStatus.Text = value; } }
+		public string EventMessage { get { return m_pEvent.Text; } }
 		public void Suspend() { UseWaitCursor = true; }
 		public void Resume() { UseWaitCursor = false; }
 

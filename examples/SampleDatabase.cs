@@ -27,7 +27,7 @@ namespace WorkflowHost
 			cfg.Grant(sMe, Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
 			cfg.Grant(sMe, Constants.PRIV_GROUP_STEP_ASSIGN);
 			cfg.AddStatus("Created");
-			cfg.AddStatus("Working");
+			IJTXStatus pWorking = cfg.AddStatus("Working");
 			cfg.AddStatus("Review");
 			cfg.AddNotificationType(Constants.NOTIF_STEP_ASSIGNED, "Step [STEP] assigned to [CUR_STEP_USER]");
 			cfg.AddActivityType(Constants.ACTTYPE_ASSIGN_STEP, "Assigned [STEP] to [CUR_STEP_USER]");
@@ -57,6 +57,8 @@ namespace WorkflowHost
 			pJobType.AddPath(iFix, iEnd, 52204, "");
 			pJobType.AddPath(iPublish, iEnd, 52204, "");
 			pJobType.SetFirstStep(iStart);
+			// Entering "Edit data" sets the job's status, which invalidates the job.
+			((IJTXStep3)pJobType.GetStep(iEdit)).StatusID = pWorking.ID;
 			pJobType.SaveModel();
 			string sLayout = "<Workflow><Steps>"
 				+ Step(iStart, 200, 420) + Step(iEdit, 200, 330) + Step(iCheck, 200, 240)

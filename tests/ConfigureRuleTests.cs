@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ESRI.ArcGIS.JTXUI.Tests
 {
-	/// <summary>The rules the Configure jobs rest on: path-properties change detection, the editing guards, paths to text labels.</summary>
+	/// <summary>The rules the Configure jobs rest on: path-properties change detection, the context menu on a path label, declined saves, the editing guards, paths to text labels.</summary>
 	public class ConfigureRuleTests
 	{
 		/// <summary>The stored rows of Check data -> Publish: codes with names, then the assignee and status.</summary>
@@ -45,6 +45,34 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				});
 				Assert.Equal(sChange != "same code", !ReferenceEquals(pBefore, h.JobType.GetPath(3, 5)));
 				Assert.Equal(sStored, Rows(h));
+			}
+		}
+
+		[Fact]
+		public void ContextMenu_OnAPathsLabelActsOnThatPath()
+		{
+			using (Harness h = new Harness("Data edit"))
+			{
+				TSEdgeLabel l = Ui.Get(() => ConfigureTests.Edge(h, 3, 4).labelList.Cast<TSEdgeLabel>().Single());
+				ConfigureTests.Do(h, At => Gestures.Mouse(h, "OnMouseDown", At(l.x, l.y), MouseButtons.Right));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuProperties").PerformClick(), Ui.Press(DialogResult.Cancel));
+				Assert.Contains("Failed", Ui.Shown.Single());
+			}
+		}
+
+		[Fact]
+		public void SavePrompt_AStepDeclinedThereIsGoneFromTheJobsWorkflow()
+		{
+			using (Harness h = new Harness("Configuring job"))
+			{
+				ConfigureTests.DragPublish(h);
+				Ui.Run(() => h.Graph.Focus());
+				Ui.Run(() => Gestures.Find<ComboBox>(h.Host).Focus(), Ui.Press(DialogResult.No));
+				Ui.Run(() => { h.Host.Open("Committed job"); h.Host.Open("Configuring job"); });
+				Assert.Equal(6, Harness.Nodes(h).Count(n => n.userObject != null));
+				Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, h.ConfiguringJob.GetAllSteps());
+				h.Click("ValidateCommand", Ui.Press(DialogResult.OK));
+				Assert.Contains("The workflow is valid.", Ui.Shown.Single());
 			}
 		}
 

@@ -50,20 +50,26 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				((IJTXStep)e.sourceNode.userObject).StepID == iFrom && ((IJTXStep)e.targetNode.userObject).StepID == iTo));
 		}
 
+		/// <summary>Drags the procedural step type "Publish" from the tree onto the diagram at graph (460, 300).</summary>
+		internal static void DragPublish(Harness h)
+		{
+			Do(h, At =>
+			{
+				TreeView t = Gestures.Find<TreeView>(h.Panel);
+				TreeNode n = t.Nodes[0].Nodes.Cast<TreeNode>().Single(x => x.Text == "Publish");
+				t.Nodes[0].Expand();
+				Raise(t, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, n.Bounds.X + 5, n.Bounds.Y + 5, 0));
+				Point p = h.Graph.PointToScreen(At(460, 300));
+				Raise(h.Graph, "OnDragDrop", new DragEventArgs(new DataObject(n.Text), 1, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+			});
+		}
+
 		[Fact]
 		public void AddStep_DragAStepTypeFromTheTreeOntoTheDiagram()
 		{
 			using (Harness h = new Harness("Configuring job"))
 			{
-				Do(h, At =>
-				{
-					TreeView t = Gestures.Find<TreeView>(h.Panel);
-					TreeNode n = t.Nodes[0].Nodes.Cast<TreeNode>().Single(x => x.Text == "Publish");
-					t.Nodes[0].Expand();
-					Raise(t, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, n.Bounds.X + 5, n.Bounds.Y + 5, 0));
-					Point p = h.Graph.PointToScreen(At(460, 300));
-					Raise(h.Graph, "OnDragDrop", new DragEventArgs(new DataObject(n.Text), 1, p.X, p.Y, DragDropEffects.Copy, DragDropEffects.Copy));
-				});
+				DragPublish(h);
 				TSNode pNew = Nodes(h).Last();
 				Assert.Equal(new object[] { "Publish", TSENodeShape.DATABASE, 460, 300, 100, 50 }, new object[] { pNew.name, ((TSEShapeView)pNew.view).shape, pNew.x, pNew.y, pNew.width, pNew.height });
 				IJTXStep pStep = h.ConfiguringJob.GetStep(7);

@@ -41,9 +41,16 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 		public subpanelWorkflow Panel { get { return Host.Panel; } }
 		public AxTSUnicodeGraphEditorControl Graph { get { return Panel.WorkflowControl; } }
-		public JTXJob ConfiguringJob { get { return (JTXJob)Items[0]; } }
-		public JTXJob CommittedJob { get { return (JTXJob)Items[1]; } }
+		public JTXJob ConfiguringJob { get { return Job(0); } }
+		public JTXJob CommittedJob { get { return Job(1); } }
 		public JTXJobType JobType { get { return (JTXJobType)Items[2]; } }
+
+		/// <summary>The job as the panel holds it (its own read of the database) while it shows it, else the host's item.</summary>
+		JTXJob Job(int i)
+		{
+			IJTXJob pShown = Panel.CurrentJob;
+			return pShown != null && pShown.ID == ((IJTXJob)Items[i]).ID ? (JTXJob)pShown : (JTXJob)Items[i];
+		}
 
 		internal static List<TSNode> Nodes(Harness h)
 		{

@@ -130,7 +130,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		}
 
 		[Fact]
-		public void TellHost_JobUpdatedAndInvalidatedReachTheHostWithCaptionTitleTooltipIcon()
+		public void TellHost_StepRunsRaiseJobUpdatedAndInvalidated_ClosingShows_CaptionTitleTooltipIcon()
 		{
 			using (Harness h = new Harness("Committed job"))
 			{
@@ -141,13 +141,15 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 					h.Panel.OnJobUpdated += (s, e) => iUpdated++;
 					h.Panel.OnJobInvalidated += (s, e) => pInvalidated.Add(e.JobID);
 				});
+				// Checking Start enters "Edit data", whose status the job takes.
 				h.Click("CheckCommand");
 				Assert.Equal(1, iUpdated);
-				Assert.Equal("Job updated: Workflow", Ui.Get(() => h.Host.StatusMessage));
-
-				Ui.Run(() => ((IJTXWorkflowExecutionCaller)h.Panel).JobInvalidated(h.CommittedJob.ID));
 				Assert.Equal(new[] { h.CommittedJob.ID }, pInvalidated);
-				Assert.Equal("Job " + h.CommittedJob.ID + " invalidated", Ui.Get(() => h.Host.StatusMessage));
+				Assert.Equal("Job " + h.CommittedJob.ID + " invalidated", Ui.Get(() => h.Host.EventMessage));
+
+				Ui.Run(() => h.CommittedJob.SetAsCurrentStep(6, h.Panel));
+				h.Click("CheckCommand");
+				Assert.Equal(new[] { "The job is closed.", "Job updated: Workflow" }, Ui.Get(() => new[] { h.Host.StatusMessage, h.Host.EventMessage }));
 				ToolStripItem pLabel = Ui.Get(() => h.Host.Controls.OfType<ToolStrip>().First(t => !(t is StatusStrip)).Items[0]);
 				Assert.Equal(new[] { "Workflow", "Workflow", "Workflow" }, new[] { h.Host.Text, pLabel.Text, pLabel.ToolTipText });
 				Assert.NotNull(pLabel.Image);

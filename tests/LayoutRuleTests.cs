@@ -88,6 +88,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				h.Db.StoreLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID, "<Workflow><Steps><Step StepId=\"1\" Color=\"" + iColor
 					+ "\" OutlineColor=\"" + iColor + "\" LabelColor=\"" + iColor + "\"><Coordinates X=\"0\" Y=\"0\"/></Step></Steps></Workflow>");
 				h.ConfiguringJob.GetStep(1).HasBeenExecuted = true;
+				h.ConfiguringJob.SaveModel();
 				Ui.Run(() => h.Panel.ReloadWorkflow(h.ConfiguringJob));
 				Assert.Equal(new[] { "Start 0 0 100 50 CAP " + iFaded + " " + iFaded + " " + iFaded }, Drawn(h));
 

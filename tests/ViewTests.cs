@@ -133,15 +133,17 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		}
 
 		[Fact]
-		public void Print_PageSetupThenTheDiagramLandsOnTheDefaultPrinter()
+		public void Print_PageSetupThenThePrintDialog_OnlyOKLandsOnTheDefaultPrinter()
 		{
 			using (Harness h = new Harness("Data edit"))
 			{
 				string[] pBefore = Pdfs();
-				h.Click("PrintTool", Ui.Press(DialogResult.OK));
-				Assert.Contains("Page Setup", Ui.Shown.Single());
+				h.Click("PrintTool", Ui.Press(DialogResult.OK), Ui.Press(DialogResult.Cancel));
+				h.Click("PrintTool", Ui.Press(DialogResult.OK), Ui.Press(DialogResult.OK));
+				Assert.Equal(new[] { "Page Setup", "Print" }, Ui.Shown.Select(s => s.Split('\n')[0]));
 				for (int i = 0; i < 100 && Pdfs().Except(pBefore).Count() == 0; i++)
 					System.Threading.Thread.Sleep(200);
+				System.Threading.Thread.Sleep(2000);
 				Assert.Single(Pdfs().Except(pBefore));
 			}
 		}

@@ -137,7 +137,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 					((Button)f.AcceptButton).PerformClick();
 				});
 				Assert.Equal(40, ((IJTXStep2)h.CommittedJob.GetStep(1)).StepPercComplete);
-				Assert.StartsWith("Job updated", Ui.Get(() => h.Host.StatusMessage));
+				Assert.StartsWith("Job updated", Ui.Get(() => h.Host.EventMessage));
 			}
 		}
 	}

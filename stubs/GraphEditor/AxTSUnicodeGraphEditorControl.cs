@@ -512,11 +512,14 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 			}
 		}
 
-		/// <summary>Prints the whole diagram on one page, scaled down to fit the margins when needed; drawn in points, which Mono's printing handles alike for text and lines.</summary>
+		/// <summary>Shows the print dialog, then on OK prints the whole diagram on one page, scaled down to fit the margins when needed; drawn in points, shapes and text at one scale.</summary>
 		public void print()
 		{
+			using (PrintDialog pDialog = new PrintDialog { PrinterSettings = pageSettings().PrinterSettings })
 			using (PrintDocument d = new PrintDocument())
 			{
+				if (pDialog.ShowDialog(this) != DialogResult.OK)
+					return;
 				d.DocumentName = Text;
 				d.PrinterSettings = pageSettings().PrinterSettings;
 				d.DefaultPageSettings = pageSettings();
@@ -527,7 +530,7 @@ namespace ESRI.ArcGIS.JTX.AxTomSawyer
 					Rectangle m = e.MarginBounds;
 					double z = Math.Min(1, Math.Min(m.Width / (double)Math.Max(1, r.width), m.Height / (double)Math.Max(1, r.height)));
 					e.Graphics.PageUnit = GraphicsUnit.Point;
-					draw(e.Graphics, new Xf { z = z * 0.72, fz = z, cx = (r.left + r.right) / 2.0, cy = (r.top + r.bottom) / 2.0, mx = (m.X + m.Width / 2.0) * 0.72, my = (m.Y + m.Height / 2.0) * 0.72 }, false);
+					draw(e.Graphics, new Xf { z = z * 0.72, fz = z * 0.72, cx = (r.left + r.right) / 2.0, cy = (r.top + r.bottom) / 2.0, mx = (m.X + m.Width / 2.0) * 0.72, my = (m.Y + m.Height / 2.0) * 0.72 }, false);
 				};
 				d.Print();
 			}

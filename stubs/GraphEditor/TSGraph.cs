@@ -292,7 +292,8 @@ namespace ESRI.ArcGIS.JTX.TomSawyer
 		public TSDList edgeList { get { return new TSDList(m_pEdges); } }
 
 		public TSDList selectedNodeList() { return new TSDList(m_pNodes.FindAll(n => n.selected)); }
-		public TSDList selectedEdgeList(bool bAll) { return new TSDList(m_pEdges.FindAll(e => e.selected)); }
+		/// <summary>With bAll, also the edges whose label is selected.</summary>
+		public TSDList selectedEdgeList(bool bAll) { return new TSDList(m_pEdges.FindAll(e => e.selected || bAll && e.m_pLabels.Exists(l => l.selected))); }
 		public TSDList selectedEdgeLabelList(bool bAll) { return new TSDList(labels().FindAll(l => l.selected)); }
 
 		internal List<TSEdgeLabel> labels()

@@ -295,14 +295,18 @@ namespace ESRI.ArcGIS.JTX
 				return;
 			}
 			m_model.Current.Remove(s.StepID);
+			bool bInvalidated = false;
 			foreach (int n in next)
-				Enter(n, options.Find(p => p.DestStepID == n), true);
+				bInvalidated |= Enter(n, options.Find(p => p.DestStepID == n), true);
 			bool bDone = m_model.Current.Count == 0;
 			if (bDone)
 				Stage = jtxJobStage.jtxJobStageComplete;
-			Updated(pCaller);
+			Updated(pCaller, bInvalidated);
 			if (bDone && pCaller != null)
+			{
 				pCaller.JobWorkflowCompleted(this);
+				pCaller.JobClosed(ID);
+			}
 		}
 
 		private int Ask(IJTXWorkflowExecutionCaller pCaller, JTXStep s, bool bDefaultsOnly)
@@ -310,16 +314,20 @@ namespace ESRI.ArcGIS.JTX
 			return pCaller == null ? -1 : pCaller.AskNextSteps(this, s.StepID, bDefaultsOnly);
 		}
 
-		private void Updated(IJTXWorkflowExecutionCaller pCaller)
+		/// <summary>Stores the job and tells the caller; bInvalidated when the job's own record (assignment, status) changed.</summary>
+		private void Updated(IJTXWorkflowExecutionCaller pCaller, bool bInvalidated = false)
 		{
 			Persist();
 			if (pCaller != null)
 				pCaller.JobWorkflowUpdated(this);
+			if (bInvalidated && pCaller != null)
+				pCaller.JobInvalidated(ID);
 		}
 
-		/// <summary>Makes a step current; the path taken, else the step, assigns the job and sets its status.</summary>
-		private void Enter(int lStepID, JTXPath pVia, bool bSetStatus)
+		/// <summary>Makes a step current; the path taken, else the step, assigns the job and sets its status. True when that changed the job's assignment or status.</summary>
+		private bool Enter(int lStepID, JTXPath pVia, bool bSetStatus)
 		{
+			string sBefore = AssignedType + " " + AssignedTo + " " + m_lStatusID;
 			JTXStep t = m_model.Step(lStepID);
 			t.HasBeenExecuted = false;
 			t.m_bStarted = false;
@@ -343,6 +351,7 @@ namespace ESRI.ArcGIS.JTX
 				if (m_db.Config.GetStatusByID(lStatus) != null)
 					m_lStatusID = lStatus;
 			}
+			return sBefore != AssignedType + " " + AssignedTo + " " + m_lStatusID;
 		}
 
 		/// <summary>Commits the workflow: the first step becomes current and the job is worked.</summary>
@@ -368,9 +377,9 @@ namespace ESRI.ArcGIS.JTX
 			if (!m_model.Ready || m_model.Step(lStepID) == null)
 				throw new COMException("Step " + lStepID + " cannot be made current.", E_FAIL);
 			m_model.Current.Clear();
-			Enter(lStepID, null, true);
+			bool bInvalidated = Enter(lStepID, null, true);
 			Stage = jtxJobStage.jtxJobStageRevisionAndReview;
-			Updated(pCaller);
+			Updated(pCaller, bInvalidated);
 		}
 
 		#endregion
@@ -380,14 +389,18 @@ namespace ESRI.ArcGIS.JTX
 	{
 		private readonly JTXDatabase m_db;
 		private readonly Dictionary<int, JTXJob> m_jobs = new Dictionary<int, JTXJob>();
-		internal readonly Dictionary<int, JTXJob> m_open = new Dictionary<int, JTXJob>();
 		private readonly List<JTXJobDependency> m_dependencies = new List<JTXJobDependency>();
 		internal readonly List<JTXJobHold> m_holds = new List<JTXJobHold>();
 		private int m_iNextJobID = 1;
 
 		internal JTXJobManager(JTXDatabase db) { m_db = db; }
 
-		public IJTXJob GetJob(int lJobID) { return JTXDatabase.Open(m_jobs, m_open, lJobID); }
+		/// <summary>The job as last stored: a new copy each time, as a database read gives.</summary>
+		public IJTXJob GetJob(int lJobID)
+		{
+			JTXJob j;
+			return m_jobs.TryGetValue(lJobID, out j) ? (JTXJob)j.LoadCopy() : null;
+		}
 
 		/// <summary>A new job with a copy of the job type's saved workflow and stored layout.</summary>
 		public JTXJob CreateJob(IJTXJobType pJobType, string sName)
