@@ -39,37 +39,72 @@ namespace WorkflowHost
 			m_pItems.DropDownStyle = ComboBoxStyle.DropDownList;
 			m_pItems.Width = 250;
 			foreach (object o in pObjects)
-				m_pItems.Items.Add(o is IJTXJob ? "Job " + ((IJTXJob)o).ID + ": " + ((IJTXJob)o).Name : "Job type: " + ((IJTXJobType)o).Name);
+				m_pItems.Items.Add(Describe(o));
 			m_pItems.SelectedIndexChanged += (s, e) => ShowItem(m_pObjects[m_pItems.SelectedIndex]);
+			pBar.Items.Add(new ToolStripButton("Reload", null, (s, e) => Panel.ReloadWorkflow(Read(m_pObjects[m_pItems.SelectedIndex] as IJTXJob))));
 			Controls.Add(pBar);
 			StatusStrip pStatusBar = new StatusStrip();
 			pStatusBar.Items.Add(m_pStatus);
 			pStatusBar.Items.Add(m_pEvent);
 			Controls.Add(pStatusBar);
 			Panel.Attach(this);
-			Panel.OnJobUpdated += (s, e) => m_pEvent.Text = "Job updated: " + Panel.Title;
+			Panel.OnJobUpdated += (s, e) => m_pEvent.Text = "Job updated: " + Panel.Title + StatusOf(m_pObjects[m_pItems.SelectedIndex] as IJTXJob);
 			Panel.OnJobInvalidated += (s, e) => m_pEvent.Text = "Job " + e.JobID + " invalidated";
 		}
 
-		/// <summary>Selects a job or a job type by its name (or ID), or the first item.</summary>
+		/// <summary>An item of the list: a job, a job type, a workflow, several jobs, or null for no job.</summary>
+		static string Describe(object o)
+		{
+			if (o is IJTXJob)
+				return "Job " + ((IJTXJob)o).ID + ": " + ((IJTXJob)o).Name;
+			if (o is IJTXJobType)
+				return "Job type: " + ((IJTXJobType)o).Name;
+			if (o is IJTXWorkflow)
+				return "Workflow: " + ((IJTXWorkflow)o).Name;
+			if (o is List<IJTXJob>)
+				return "Jobs " + string.Join(" and ", ((List<IJTXJob>)o).ConvertAll(j => j.ID));
+			return "(no job)";
+		}
+
+		/// <summary>Selects an item by its name (or a job's ID, or its whole text in the list), or the first item.</summary>
 		public void Open(string sName)
 		{
 			int i = 0;
 			for (int j = 0; j < m_pObjects.Count; j++)
 			{
-				object o = m_pObjects[j];
-				if (o is IJTXJob ? ((IJTXJob)o).Name == sName || ((IJTXJob)o).ID.ToString() == sName : ((IJTXJobType)o).Name == sName)
+				string s = Describe(m_pObjects[j]);
+				if (s == sName || s.EndsWith(": " + sName) || s.StartsWith("Job " + sName + ":"))
 					i = j;
 			}
 			m_pItems.SelectedIndex = i;
 		}
 
+		/// <summary>The job as the database holds it now, as the desktop application reads it; null for null.</summary>
+		IJTXJob Read(IJTXJob pJob)
+		{
+			return pJob == null ? null : m_pDatabase.JobManager.GetJob(pJob.ID);
+		}
+
+		string StatusOf(IJTXJob pJob)
+		{
+			IJTXStatus pStatus = pJob == null ? null : Read(pJob).Status;
+			return pStatus == null ? "" : ", status " + pStatus.Name;
+		}
+
 		void ShowItem(object pItem)
 		{
+			m_pStatus.Text = "Ready";
+			m_pEvent.Text = "";
 			if (pItem is IJTXJob)
-				Panel.SetJob((IJTXJob)pItem);
-			else
+				Panel.SetJob(Read((IJTXJob)pItem));
+			else if (pItem is IJTXJobType)
 				Panel.SetJobType((IJTXJobType)pItem);
+			else if (pItem is IJTXWorkflow)
+				Panel.SetWorkflow((IJTXWorkflow)pItem);
+			else if (pItem is List<IJTXJob>)
+				Panel.SetJobs(((List<IJTXJob>)pItem).ConvertAll(Read));
+			else
+				Panel.SetJob(null);
 		}
 
 		public IJTXDatabase CurrentDatabase { get { return m_pDatabase; } }

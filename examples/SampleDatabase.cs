@@ -7,8 +7,9 @@ namespace WorkflowHost
 {
 	/// <summary>
 	/// The small database the host opens: users, groups, statuses, step types of every execution
-	/// type, a job type whose workflow has a decision, its stored layout, and two jobs made from it
-	/// (added to pItems with the job type).
+	/// type, a job type whose workflow has a decision, its stored layout, three jobs made from it and
+	/// a workflow. pItems gets the jobs, the job type, the workflow, jobs 1 and 2 together, and null
+	/// (no job).
 	/// </summary>
 	public static class SampleDatabase
 	{
@@ -26,7 +27,7 @@ namespace WorkflowHost
 			cfg.Grant(sMe, Constants.PRIV_ASSIGN_ANY_STEP);
 			cfg.Grant(sMe, Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
 			cfg.Grant(sMe, Constants.PRIV_GROUP_STEP_ASSIGN);
-			cfg.AddStatus("Created");
+			IJTXStatus pCreated = cfg.AddStatus("Created");
 			IJTXStatus pWorking = cfg.AddStatus("Working");
 			cfg.AddStatus("Review");
 			cfg.AddNotificationType(Constants.NOTIF_STEP_ASSIGNED, "Step [STEP] assigned to [CUR_STEP_USER]");
@@ -35,6 +36,8 @@ namespace WorkflowHost
 			cfg.AddActivityType(Constants.ACTTYPE_UPDATE_WORKFLOW, "Workflow updated");
 			cfg.AddActivityType(Constants.ACTTYPE_STEP_STARTED, "Started [STEP]");
 			cfg.SetSetting("WorkflowSelectedStepFillColor", ColorTranslator.ToWin32(Color.Gold).ToString());
+			cfg.SetSetting("AutoStatusAssign", "true");
+			cfg.SetSetting("UseStepStatusAssign", "true");
 
 			IJTXStepType2 pStart = cfg.AddStepType("Start", jtxExecutionType.jtxExecutionTypeProcedural, jtxStepTypeIndicator.jtxStepTypeIndicatorTerminator, "");
 			IJTXStepType2 pEdit = cfg.AddStepType("Edit data", jtxExecutionType.jtxExecutionTypeProcedural, jtxStepTypeIndicator.jtxStepTypeIndicatorStandard, "");
@@ -44,7 +47,7 @@ namespace WorkflowHost
 			IJTXStepType2 pPublish = cfg.AddStepType("Publish", jtxExecutionType.jtxExecutionTypeProcedural, jtxStepTypeIndicator.jtxStepTypeIndicatorDatabase, "");
 			IJTXStepType2 pEnd = cfg.AddStepType("End", jtxExecutionType.jtxExecutionTypeProcedural, jtxStepTypeIndicator.jtxStepTypeIndicatorTerminator, "");
 			cfg.AddStepType("Export report", jtxExecutionType.jtxExecutionTypeProgrammatic, jtxStepTypeIndicator.jtxStepTypeIndicatorStandard, "");
-			cfg.AddStepType("Data approved?", jtxExecutionType.jtxExecutionTypeQuestion, jtxStepTypeIndicator.jtxStepTypeIndicatorDecision, "");
+			IJTXStepType2 pApproved = cfg.AddStepType("Data approved?", jtxExecutionType.jtxExecutionTypeQuestion, jtxStepTypeIndicator.jtxStepTypeIndicatorDecision, "");
 			cfg.AddStepType("Open guidelines", jtxExecutionType.jtxExecutionTypeURL, jtxStepTypeIndicator.jtxStepTypeIndicatorDocument, "http://localhost/guidelines");
 
 			JTXJobType pJobType = cfg.AddJobType("Data edit");
@@ -57,7 +60,8 @@ namespace WorkflowHost
 			pJobType.AddPath(iFix, iEnd, 52204, "");
 			pJobType.AddPath(iPublish, iEnd, 52204, "");
 			pJobType.SetFirstStep(iStart);
-			// Entering "Edit data" sets the job's status, which invalidates the job.
+			// Committing sets the first step's status; entering "Edit data" sets another, which invalidates the job.
+			((IJTXStep3)pJobType.GetStep(iStart)).StatusID = pCreated.ID;
 			((IJTXStep3)pJobType.GetStep(iEdit)).StatusID = pWorking.ID;
 			pJobType.SaveModel();
 			string sLayout = "<Workflow><Steps>"
@@ -69,17 +73,29 @@ namespace WorkflowHost
 				+ "</Paths><Annotations><Annotation Label=\"Sample workflow\" Width=\"110\" Height=\"30\"><Coordinates X=\"380\" Y=\"420\"/></Annotation></Annotations></Workflow>";
 			db.StoreLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, pJobType.ID, sLayout);
 
-			JTXJob pJob = null;
-			foreach (string sName in new string[] { "Configuring job", "Committed job" })
+			foreach (string sName in new string[] { "Configuring job", "Committed job", "Unassigned job" })
 			{
-				pJob = db.Jobs.CreateJob(pJobType, sName);
-				pJob.AssignedType = jtxAssignmentType.jtxATUserName;
-				pJob.AssignedTo = sMe;
-				pJob.Store();
+				JTXJob pJob = db.Jobs.CreateJob(pJobType, sName);
+				if (sName != "Unassigned job")
+				{
+					pJob.AssignedType = jtxAssignmentType.jtxATUserName;
+					pJob.AssignedTo = sMe;
+					pJob.Store();
+				}
 				pItems.Add(pJob);
 			}
-			pItems.Add(pJobType);
-			pJob.SetReadyToWork();
+			JTXJob pCommitted = (JTXJob)pItems[1];
+			pCommitted.SetReadyToWork();
+			JobUtilities.UpdateStatusOfJob(db, pCommitted, true);
+
+			JTXWorkflow pReview = cfg.AddWorkflow("Review");
+			int iFrom = pReview.AddStep(pStart.ID), iAsk = pReview.AddStep(pApproved.ID), iTo = pReview.AddStep(pEnd.ID);
+			pReview.AddPath(iFrom, iAsk, 52204, "");
+			pReview.AddPath(iAsk, iTo, 52204, "");
+			pReview.SaveModel();
+			db.StoreLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, pReview.ID, "<Workflow><Steps>" + Step(iFrom, 200, 240) + Step(iAsk, 200, 140)
+				+ Step(iTo, 200, 40) + "</Steps><Paths>" + Path(iFrom, iAsk, null) + Path(iAsk, iTo, null) + "</Paths></Workflow>");
+			pItems.AddRange(new object[] { pJobType, pReview, new System.Collections.Generic.List<IJTXJob> { (IJTXJob)pItems[0], pCommitted }, null });
 			return db;
 		}
 

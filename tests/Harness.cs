@@ -16,7 +16,8 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 {
 	/// <summary>
 	/// The host program's window on a fresh sample database, shown on the UI thread, with the
-	/// panel it loads. Items: 0 the job being configured, 1 the committed job, 2 the job type.
+	/// panel it loads. Items: 0 the job being configured, 1 the committed job, 2 the unassigned job,
+	/// 3 the job type, 4 the workflow, 5 jobs 1 and 2, 6 no job.
 	/// </summary>
 	public class Harness : IDisposable
 	{
@@ -43,7 +44,7 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		public AxTSUnicodeGraphEditorControl Graph { get { return Panel.WorkflowControl; } }
 		public JTXJob ConfiguringJob { get { return Job(0); } }
 		public JTXJob CommittedJob { get { return Job(1); } }
-		public JTXJobType JobType { get { return (JTXJobType)Items[2]; } }
+		public JTXJobType JobType { get { return (JTXJobType)Items[3]; } }
 
 		/// <summary>The job as the panel holds it (its own read of the database) while it shows it, else the host's item.</summary>
 		JTXJob Job(int i)

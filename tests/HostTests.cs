@@ -86,8 +86,14 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 			}
 		}
 
+		/// <summary>The host's Reload button on its tool strip.</summary>
+		static void Reload(Harness h)
+		{
+			Ui.Run(() => h.Host.Controls.OfType<ToolStrip>().First(t => !(t is StatusStrip)).Items.OfType<ToolStripButton>().Single(b => b.Text == "Reload").PerformClick());
+		}
+
 		[Fact]
-		public void ShowJob_ConfiguringJobShowsConfigToolbarAndStepTypes_ResetAndReload()
+		public void ShowJob_ConfiguringJobShowsConfigToolbarAndStepTypes_ResetAndReloadFromTheHost()
 		{
 			using (Harness h = new Harness("Configuring job"))
 			{
@@ -97,22 +103,22 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Equal(Blue, Fill(Node(h, "Start")));
 
 				h.Db.StoreLayout(Constants.JTX_TABLE_JOB_BLOB, h.ConfiguringJob.ID, "<Workflow><Steps><Step StepId=\"2\"><Coordinates X=\"5\" Y=\"6\"/></Step></Steps></Workflow>");
-				Ui.Run(() => h.Panel.ReloadWorkflow(h.ConfiguringJob));
+				Reload(h);
 				TSNode pEdit = Node(h, "Edit data");
 				Assert.Equal(new[] { 1, 5, 6, 100, 50 }, new[] { Nodes(h).Count, pEdit.x, pEdit.y, pEdit.width, pEdit.height });
 
-				Ui.Run(() => h.Panel.SetJob(null));
+				Ui.Run(() => h.Host.Open("(no job)"));
 				Assert.Empty(Nodes(h));
 				Assert.False(h.Panel.Enabled);
-				Ui.Run(() => h.Panel.SetJob(h.ConfiguringJob));
+				Ui.Run(() => h.Host.Open("Configuring job"));
 				Assert.True(h.Panel.Enabled);
-				Ui.Run(() => h.Panel.SetJobs(new List<IJTXJob> { h.ConfiguringJob, h.CommittedJob }));
+				Ui.Run(() => h.Host.Open("Jobs 1 and 2"));
 				Assert.Empty(Nodes(h));
 			}
 		}
 
 		[Fact]
-		public void EditJobType_LayoutReadFromAndSavedToTheJobTypeRow()
+		public void EditJobTypeAndWorkflow_LayoutReadFromAndSavedToTheJobTypeRow()
 		{
 			using (Harness h = new Harness("Data edit"))
 			{
@@ -126,11 +132,15 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Contains("<Step StepId=\"5\" Label=\"Publish\" Width=\"110\" Height=\"50\"", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
 				Assert.Contains("<Coordinates X=\"360\" Y=\"140\" />", h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, h.JobType.ID));
 				Assert.Equal(sJobLayout, Layout(h));
+
+				Ui.Run(() => h.Host.Open("Review"));
+				Assert.Equal(new[] { "Start", "Data approved?", "End" }, Nodes(h).Select(n => n.name));
+				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
 			}
 		}
 
 		[Fact]
-		public void TellHost_StepRunsRaiseJobUpdatedAndInvalidated_ClosingShows_CaptionTitleTooltipIcon()
+		public void TellHost_StepRunsRaiseJobUpdatedAndInvalidated_ClosingShows_SwitchingResets_CaptionTitleTooltipIcon()
 		{
 			using (Harness h = new Harness("Committed job"))
 			{
@@ -149,7 +159,9 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 				Ui.Run(() => h.CommittedJob.SetAsCurrentStep(6, h.Panel));
 				h.Click("CheckCommand");
-				Assert.Equal(new[] { "The job is closed.", "Job updated: Workflow" }, Ui.Get(() => new[] { h.Host.StatusMessage, h.Host.EventMessage }));
+				Assert.Equal(new[] { "The job is closed.", "Job updated: Workflow, status Working" }, Ui.Get(() => new[] { h.Host.StatusMessage, h.Host.EventMessage }));
+				Ui.Run(() => h.Host.Open("Configuring job"));
+				Assert.Equal(new[] { "Ready", "" }, Ui.Get(() => new[] { h.Host.StatusMessage, h.Host.EventMessage }));
 				ToolStripItem pLabel = Ui.Get(() => h.Host.Controls.OfType<ToolStrip>().First(t => !(t is StatusStrip)).Items[0]);
 				Assert.Equal(new[] { "Workflow", "Workflow", "Workflow" }, new[] { h.Host.Text, pLabel.Text, pLabel.ToolTipText });
 				Assert.NotNull(pLabel.Image);

@@ -26,26 +26,21 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 		}
 
 		[Fact]
-		public void CommitWorkflow_SetsStatus_UnassignedJobRefused()
+		public void CommitWorkflow_SetsTheFirstStepsStatus_UnassignedJobRefused()
 		{
-			using (Harness h = new Harness("Configuring job"))
+			using (Harness h = new Harness("Unassigned job"))
 			{
-				JTXJob pJob = h.ConfiguringJob;
-				IJTXStatus pWorking = h.Db.Config.GetStatus("Working");
-				Ui.Run(() =>
-				{
-					ConfigurationCache.AutoStatusAssign = true;
-					((IJTXStep3)pJob.GetStep(1)).StatusID = pWorking.ID;
-					pJob.AssignedType = jtxAssignmentType.jtxAssignmentTypeUnassigned;
-				});
 				h.Click("CommitCommand");
-				Assert.False(pJob.readyToWork);
+				Assert.False(Ui.Get(() => h.Tool("CommitCommand").SharedProps.Enabled));
+				Assert.False(((IJTXWorkflowExecution)h.Db.Jobs.GetJob(3)).readyToWork);
 
-				Ui.Run(() => pJob.AssignedType = jtxAssignmentType.jtxATUserName);
+				Ui.Run(() => h.Host.Open("Configuring job"));
+				JTXJob pJob = h.ConfiguringJob;
 				h.Click("CommitCommand");
 				Assert.Equal(jtxJobStage.jtxJobStageRevisionAndReview, pJob.Stage);
 				Assert.Equal(new[] { 1 }, pJob.GetCurrentSteps());
-				Assert.Equal("Working", pJob.Status.Name);
+				Assert.Equal("Created", pJob.Status.Name);
+				Assert.Equal("Job updated: Workflow, status Created", Ui.Get(() => h.Host.EventMessage));
 				Assert.Contains(h.Db.History, e => e.JobID == pJob.ID && e.Message == "Workflow committed");
 				Assert.True(HostTests.BarVisible(h, "m_toolbarWorkflowExecution"));
 				Assert.Equal(Gold, Fill(Node(h, 1)));
