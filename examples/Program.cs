@@ -41,14 +41,14 @@ namespace WorkflowHost
 			foreach (object o in pObjects)
 				m_pItems.Items.Add(Describe(o));
 			m_pItems.SelectedIndexChanged += (s, e) => ShowItem(m_pObjects[m_pItems.SelectedIndex]);
-			pBar.Items.Add(new ToolStripButton("Reload", null, (s, e) => Panel.ReloadWorkflow(Read(m_pObjects[m_pItems.SelectedIndex] as IJTXJob))));
+			pBar.Items.Add(new ToolStripButton("Reload", null, (s, e) => Panel.ReloadWorkflow(ShownJob)));
 			Controls.Add(pBar);
 			StatusStrip pStatusBar = new StatusStrip();
 			pStatusBar.Items.Add(m_pStatus);
 			pStatusBar.Items.Add(m_pEvent);
 			Controls.Add(pStatusBar);
 			Panel.Attach(this);
-			Panel.OnJobUpdated += (s, e) => m_pEvent.Text = "Job updated: " + Panel.Title + StatusOf(m_pObjects[m_pItems.SelectedIndex] as IJTXJob);
+			Panel.OnJobUpdated += (s, e) => m_pEvent.Text = "Job updated: " + Panel.Title + StatusOf(ShownJob);
 			Panel.OnJobInvalidated += (s, e) => m_pEvent.Text = "Job " + e.JobID + " invalidated";
 		}
 
@@ -85,9 +85,12 @@ namespace WorkflowHost
 			return pJob == null ? null : m_pDatabase.JobManager.GetJob(pJob.ID);
 		}
 
-		string StatusOf(IJTXJob pJob)
+		/// <summary>The job shown, as the database holds it now; null when no single job is shown.</summary>
+		IJTXJob ShownJob { get { return Read(m_pObjects[m_pItems.SelectedIndex] as IJTXJob); } }
+
+		static string StatusOf(IJTXJob pJob)
 		{
-			IJTXStatus pStatus = pJob == null ? null : Read(pJob).Status;
+			IJTXStatus pStatus = pJob == null ? null : pJob.Status;
 			return pStatus == null ? "" : ", status " + pStatus.Name;
 		}
 

@@ -319,9 +319,11 @@ namespace ESRI.ArcGIS.JTX
 		{
 			Persist();
 			if (pCaller != null)
+			{
 				pCaller.JobWorkflowUpdated(this);
-			if (bInvalidated && pCaller != null)
-				pCaller.JobInvalidated(ID);
+				if (bInvalidated)
+					pCaller.JobInvalidated(ID);
+			}
 		}
 
 		/// <summary>Makes a step current; the path taken, else the step, assigns the job and sets its status. True when that changed the job's assignment or status.</summary>
