@@ -72,13 +72,14 @@ namespace ESRI.ArcGIS.JTXUI
 
     public bool ShowProperties(IWin32Window owner)
     {
-      Modified = false;
       // Return codes can be edited only while the box is checked.
       fraRetCodes.Enabled = chkDefault.Checked;
 
       LoadStatuses((int)m_pPath.StatusID);
       LoadUsersAndGroups();
       assignmentTree.SetAssignment(m_pPath.AssignedType, m_pPath.AssignedTo);
+      // Reset after loading, since selecting the path's status raises the change handler.
+      Modified = false;
 
       this.Width = 360;
       this.Height = 440;
@@ -301,14 +302,14 @@ namespace ESRI.ArcGIS.JTXUI
     {
       try
       {
-        m_pPath.SetPathName(txtPathName.Text);
-
-        // Returning here keeps the dialog open with Cancelled still true.
+        // Returning here keeps the dialog open with Cancelled still true, and the path unchanged.
         if (!m_bCanUpdate)
         {
           MessageBox.Show(Resources.InsufficientPrivilege);
           return;
         }
+
+        m_pPath.SetPathName(txtPathName.Text);
 
         if (Modified)
         {

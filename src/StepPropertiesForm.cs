@@ -57,6 +57,10 @@ namespace ESRI.ArcGIS.JTXUI
                 {
                     components.Dispose();
                 }
+                if (m_stepPropsDetailsForm != null)
+                {
+                    m_stepPropsDetailsForm.Dispose();
+                }
             }
             base.Dispose(disposing);
         }
@@ -366,8 +370,13 @@ namespace ESRI.ArcGIS.JTXUI
         private void ApplyChanges()
         {
             IJTXStep4 ipPS4 = m_ipStep as IJTXStep4;
-			m_ipStep.AssignedType = assignmentTree.AssignmentType;
-			m_ipStep.AssignedTo = assignmentTree.AssignedTo;
+			// A locked tree may show no one in place of an assignee the user cannot reassign, so the
+			// assignment is written only from a tree the user could change.
+			if (assignmentTree.Enabled)
+			{
+				m_ipStep.AssignedType = assignmentTree.AssignmentType;
+				m_ipStep.AssignedTo = assignmentTree.AssignedTo;
+			}
 			
             // Detail values are written only if the details dialog was opened and its last showing
             // was not cancelled.

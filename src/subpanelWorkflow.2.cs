@@ -684,6 +684,7 @@ namespace ESRI.ArcGIS.JTXUI
 						m_bWorkflowModified = true;
 						tsWorkflow.invalidate(true);
 					}
+					frmStepProps.Dispose();
 				}
 				else if (pObj.isEdge())
 				{
@@ -753,11 +754,14 @@ namespace ESRI.ArcGIS.JTXUI
 						m_bWorkflowModified = true;
 					}
 				}
-				Cursor = Cursors.Default;
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+			}
+			finally
+			{
+				Cursor = Cursors.Default;
 			}
 		}
 
@@ -772,9 +776,9 @@ namespace ESRI.ArcGIS.JTXUI
 				{
 					// Save model in the database
 					pWFDefCfg.SaveModel();
-					SaveLayout();
+					bool bLayoutSaved = SaveLayout();
 
-					m_bWorkflowModified = false;
+					m_bWorkflowModified = !bLayoutSaved;
 					if (m_jobCache.IsJobCached)
 					{
 						JobUtilities.LogJobAction(m_pDatabase, m_jobCache.CachedJob, 

@@ -128,6 +128,7 @@ namespace ESRI.ArcGIS.JTXUI
 			m_bCanCheckCurrent = false;
 			m_bCanExecuteCurrent = false;
 			m_bCanAutoRunCurrent = false;
+			m_bCanStartCurrent = false;
             m_pCurrentStepNames.Clear();
             m_pCurrentNodes.Clear();
 

@@ -535,16 +535,16 @@ namespace ESRI.ArcGIS.JTXUI
 				else
 				{
 					pBlobTable = pFeatureWS.OpenTable(m_pDatabase.QualifyDatasetName(Constants.JTX_TABLE_JOB_TYPE_BLOB));
-					// In this branch a set workflow takes priority over the job type when picking
-					// the key.
+					// The key is the one GetStringFromBlob reads: the job type's workflow, else the
+					// workflow.
 					int id = 0;
-					if(m_pWorkflow!=null)
+					if(m_pJobType==null)
 					{
 						id = m_pWorkflow.ID;
 					}
 					else
 					{
-						id = m_pJobType.ID;
+						id = ((IJTXJobType3)m_pJobType).Workflow.ID;
 					}
 					string strWhereClause = "JOBTYPEID=" + id;
 					pQueryFilter.WhereClause = strWhereClause;
@@ -569,7 +569,7 @@ namespace ESRI.ArcGIS.JTXUI
 					}
 					else if(m_pJobType != null)
 					{
-						pRowBuf.set_Value(pRowBuf.Fields.FindField("JOBTYPEID"), m_pJobType.ID);
+						pRowBuf.set_Value(pRowBuf.Fields.FindField("JOBTYPEID"), ((IJTXJobType3)m_pJobType).Workflow.ID);
 					}
 					else if(m_pWorkflow != null)
 					{
@@ -582,6 +582,7 @@ namespace ESRI.ArcGIS.JTXUI
 					}
 					pRowBuf.set_Value(iBlobField, pBlobStream);
 					pCur.InsertRow(pRowBuf);
+					pCur.Flush();
 				}
 				//Update
 				else

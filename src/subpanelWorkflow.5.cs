@@ -134,7 +134,8 @@ namespace ESRI.ArcGIS.JTXUI
 					continue;
 				}
 
-				if (totalLength + word.Length + 1 < maxLength)
+				// A first word as long as a line starts the first line, so no empty line comes first.
+				if (oneLineText == "" || totalLength + word.Length + 1 < maxLength)
 				{
 					if (oneLineText == "")
 					{
@@ -451,25 +452,25 @@ namespace ESRI.ArcGIS.JTXUI
 
 		#region Save and Load Layout (Image), Configuration (Model)
 		/// <summary>
-		/// The model is saved before the layout, and the dirty flag is cleared only if neither save
-		/// throws.
+		/// The model is saved before the layout, and the dirty flag is cleared only if the model
+		/// save does not throw and the layout is saved.
 		/// </summary>
 		internal void SaveLayoutAndModel()
 		{
 			IJTXWorkflowConfiguration pCfg = GetWFConfig();
 			
 			pCfg.SaveModel();
-			SaveLayout();
-			WorkflowDirty = false;
+			if (SaveLayout())
+				WorkflowDirty = false;
 
 		}
 
 		/// <summary>
 		/// Writes the whole diagram as XML into the database: steps and annotations with size,
 		/// colours and position, then edges with their bend points and return-value conditions. Any
-		/// exception is shown in a message box and is not rethrown.
+		/// exception is shown in a message box and is not rethrown; false tells the layout was not saved.
 		/// </summary>
-		internal void SaveLayout()
+		internal bool SaveLayout()
 		{
 			try
 			{
@@ -622,10 +623,12 @@ namespace ESRI.ArcGIS.JTXUI
 				bool bSaved = this.SaveBlobToDB(doc.OuterXml);
 				if (!bSaved)
 					this.Message(Properties.Resources.ErrorSaveLayout);
+				return bSaved;
 			}
 			catch (Exception x)
 			{
 				MessageBox.Show( x.Message );
+				return false;
 			}
 		}
 

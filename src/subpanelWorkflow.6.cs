@@ -23,7 +23,7 @@ namespace ESRI.ArcGIS.JTXUI
             // Rebuilds the step and path tables from the diagram: every path and step is removed,
             // the configuration is cleared, then steps and paths are added again so each node gets
             // a newly issued step ID. Returns false on the first node or edge that carries no
-            // step, which can leave the tables partly rebuilt.
+            // step, or on an error; either can leave the tables partly rebuilt.
             IJTXWorkflowExecution wfExec = GetWFExec();          
             IJTXWorkflowConfiguration wfConfig = GetWFConfig();
 			
@@ -164,9 +164,9 @@ namespace ESRI.ArcGIS.JTXUI
             }
             catch (Exception ex)
             {
-                // Errors are only shown, and execution falls through to return true even when the
-                // rebuild stopped partway.
+                // Errors are shown, and a rebuild that stopped partway reports failure.
                 MessageBox.Show(string.Format(Resources.WorkflowPanelRepairError, ex.Message), Resources.Error);
+                return false;
             }
            
 
@@ -918,9 +918,16 @@ namespace ESRI.ArcGIS.JTXUI
         /// </summary>
         public void MarkCurrentStepAsStarted()
         {
-            // The step ID is used without checking for 0 or -1, so GetStep may return null here.
+            // GetCurrentStep returns 0 when no step is current, and -1 when several are current
+            // and one must be selected.
             int stepID = GetCurrentStep();
-
+            if (stepID == 0)
+                return;
+            if (stepID == -1)
+            {
+                Message(Resources.SelectOneStep);
+                return;
+            }
 
             IJTXWorkflowExecution pWorkflowExec = m_jobCache.CachedJob as IJTXWorkflowExecution;
             IJTXWorkflowConfiguration pWFConfig = m_jobCache.CachedJob as IJTXWorkflowConfiguration;

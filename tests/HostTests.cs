@@ -69,6 +69,13 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.False(BarVisible(h, "m_toolbarWorkflowConfig"));
 				Assert.False(Ui.Get(() => Gestures.Find<TreeView>(h.Panel).Visible));
 				Assert.Equal(Gold, Fill(Node(h, "Start")));
+				// A description whose first word fills a line wraps into a tooltip that starts with it.
+				Ui.Run(() =>
+				{
+					((IJTXStepType)h.CommittedJob.GetStep(5)).Description = "http://localhost/guidelines/publishing-reviewed-data then publish";
+					h.Panel.ReloadWorkflow(h.CommittedJob);
+				});
+				Assert.Equal("http://localhost/guidelines/publishing-reviewed-data\nthen publish", Node(h, "Publish").toolTipText);
 
 				// The engine moves on outside the panel (Start, Edit data checked, Check data run: exit 0), then the host refreshes.
 				IJTXWorkflowExecution3 pExec = h.CommittedJob;
@@ -136,6 +143,12 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Ui.Run(() => h.Host.Open("Review"));
 				Assert.Equal(new[] { "Start", "Data approved?", "End" }, Nodes(h).Select(n => n.name));
 				Assert.True(BarVisible(h, "m_toolbarWorkflowConfig"));
+
+				// A job type saved for the first time gets its row.
+				JTXJobType pNew = h.Db.Config.AddJobType("New");
+				Ui.Run(() => h.Panel.SetJobType(pNew));
+				h.Click("SaveWorkflowCommand");
+				Assert.NotNull(h.Db.ReadLayout(Constants.JTX_TABLE_JOB_TYPE_BLOB, pNew.ID));
 			}
 		}
 

@@ -138,6 +138,8 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Assert.Equal(new[] { 5, 6 }, h.CommittedJob.GetCurrentSteps());
 				Harness.Pump();
 				Assert.False(Enabled(h, "CheckCommand"));
+				Ui.Run(() => h.Panel.MarkCurrentStepAsStarted());
+				Assert.Contains(Resources.SelectOneStep, Ui.Shown.Single());
 
 				WorkTests.Press(h, 5, MouseButtons.Left);
 				h.Click("CheckCommand");
@@ -235,6 +237,24 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuProperties").PerformClick(), f => sProperties = Offered(f));
 				Assert.Equal(sOffered, sAssign);
 				Assert.Equal(sOffered, sProperties);
+			}
+		}
+
+		[Fact]
+		public void StepProperties_OKKeepsAnAssigneeTheUserMayNotReassign()
+		{
+			using (Harness h = new Harness("Committed job"))
+			{
+				Ui.Run(() =>
+				{
+					ConfigurationCache.GetPrivileges().Clear();
+					ConfigurationCache.GetPrivileges().Add(Constants.PRIV_GROUP_STEP_ASSIGN);
+					h.CommittedJob.GetStep(5).AssignedType = jtxAssignmentType.jtxATUserName;
+					h.CommittedJob.GetStep(5).AssignedTo = "bob";
+				});
+				WorkTests.Press(h, 5, MouseButtons.Left);
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuProperties").PerformClick(), f => ((Button)f.AcceptButton).PerformClick());
+				Assert.Equal(new object[] { jtxAssignmentType.jtxATUserName, "bob" }, new object[] { h.CommittedJob.GetStep(5).AssignedType, h.CommittedJob.GetStep(5).AssignedTo });
 			}
 		}
 	}

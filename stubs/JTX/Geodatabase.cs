@@ -73,6 +73,7 @@ namespace ESRI.ArcGIS.Geodatabase
 	{
 		IRow NextRow();
 		object InsertRow(IRowBuffer buffer);
+		void Flush();
 	}
 
 	public interface ITable
@@ -125,7 +126,7 @@ namespace ESRI.ArcGIS.Geodatabase
 		public IFields Fields { get { return m_fields; } }
 		public ICursor Search(IQueryFilter QueryFilter, bool Recycling) { return new GdbCursor(this, Select(QueryFilter)); }
 		public ICursor Update(IQueryFilter QueryFilter, bool Recycling) { return new GdbCursor(this, Select(QueryFilter)); }
-		public ICursor Insert(bool useBuffering) { return new GdbCursor(this, new List<object[]>()); }
+		public ICursor Insert(bool useBuffering) { return new GdbCursor(this, new List<object[]>()) { m_bBuffering = useBuffering }; }
 		public IRowBuffer CreateRowBuffer() { return new GdbRow(this, null); }
 
 		/// <summary>Records matching a "FIELD=value" where clause; all records for an empty clause.</summary>
@@ -150,6 +151,9 @@ namespace ESRI.ArcGIS.Geodatabase
 		private readonly GdbTable m_table;
 		private readonly List<object[]> m_rows;
 		private int m_iNext;
+		/// <summary>An insert cursor with buffering holds its rows until Flush writes them.</summary>
+		internal bool m_bBuffering;
+		private readonly List<object[]> m_pending = new List<object[]>();
 
 		public GdbCursor(GdbTable table, List<object[]> rows) { m_table = table; m_rows = rows; }
 
@@ -160,8 +164,16 @@ namespace ESRI.ArcGIS.Geodatabase
 
 		public object InsertRow(IRowBuffer buffer)
 		{
-			m_table.m_records.Add((object[])((GdbRow)buffer).m_values.Clone());
-			return m_table.m_records.Count;
+			m_pending.Add((object[])((GdbRow)buffer).m_values.Clone());
+			if (!m_bBuffering)
+				Flush();
+			return m_table.m_records.Count + m_pending.Count;
+		}
+
+		public void Flush()
+		{
+			m_table.m_records.AddRange(m_pending);
+			m_pending.Clear();
 		}
 	}
 
