@@ -162,17 +162,17 @@ namespace ESRI.ArcGIS.JTXUI
         {
             System.Collections.IEnumerator en = pSelNodes.GetEnumerator();
             en.Reset();
-            int topMost = int.MaxValue;
-            int bottomMost = int.MinValue;
+            int bottomMost = int.MaxValue;
+            int topMost = int.MinValue;
             //Find topMost and bottomMost edges of outermost node.
             while (en.MoveNext())
             {
                 TSNode node = (TSNode)en.Current;
-                int nodeTop = node.y - node.height / 2;
-                int nodeBottom = node.y + node.height / 2;
+                int nodeBottom = node.y - node.height / 2;
+                int nodeTop = node.y + node.height / 2;
 
-                topMost = Math.Min(topMost, nodeTop);
-                bottomMost = Math.Max(bottomMost, nodeBottom);
+                bottomMost = Math.Min(bottomMost, nodeBottom);
+                topMost = Math.Max(topMost, nodeTop);
             }
             //Find middle line.
             int middle = (topMost + bottomMost) / 2;
@@ -379,8 +379,8 @@ namespace ESRI.ArcGIS.JTXUI
                 }
                 else if (label is TSGraphLabel)
                 {
-                    TSGraphLabel sdLabel = (TSGraphLabel)label;
-                    sdLabel.view.nameColor = newColor;
+                    TSGraphLabel graphLabel = (TSGraphLabel)label;
+                    graphLabel.view.nameColor = newColor;
                     // A free-standing graph label's colour is stored under the label's own ID.
                     ElementColorInfo elementColorInfo = elementColors[label.ID];
                     elementColorInfo.LabelColor = newColor;

@@ -369,7 +369,7 @@ namespace ESRI.ArcGIS.JTXUI
         
         private void ApplyChanges()
         {
-            IJTXStep4 ipPS4 = m_ipStep as IJTXStep4;
+            IJTXStep4 ipStep4 = m_ipStep as IJTXStep4;
 			// A locked tree may show no one in place of an assignee the user cannot reassign, so the
 			// assignment is written only from a tree the user could change.
 			if (assignmentTree.Enabled)
@@ -385,9 +385,9 @@ namespace ESRI.ArcGIS.JTXUI
 				m_ipStep.Async = m_stepPropsDetailsForm.Asynchronous;
 				m_ipStep.AutoRun = m_stepPropsDetailsForm.AutoRun;
 				m_ipStep.CanSpawnConcurrency = m_stepPropsDetailsForm.StartsConcurrency;
-				ipPS4.StatusID = m_stepPropsDetailsForm.StatusID;
-				ipPS4.DefaultPercComplete = m_stepPropsDetailsForm.PercentComplete;
-				ipPS4.NotificationType = m_stepPropsDetailsForm.NotificationTypeGUID;
+				ipStep4.StatusID = m_stepPropsDetailsForm.StatusID;
+				ipStep4.DefaultPercComplete = m_stepPropsDetailsForm.PercentComplete;
+				ipStep4.NotificationType = m_stepPropsDetailsForm.NotificationTypeGUID;
 
 			}
 			m_ipStep.CanSkip = checkBox_canSkip.Checked;
@@ -441,7 +441,7 @@ namespace ESRI.ArcGIS.JTXUI
 
         private void StepPropertiesForm_Load(object sender, EventArgs e)
         {
-            List<string> shownPrivList = ConfigurationCache.GetPrivileges();
+            List<string> privileges = ConfigurationCache.GetPrivileges();
 			
 			button_okay.Enabled = m_bEditable;
 			
@@ -449,13 +449,13 @@ namespace ESRI.ArcGIS.JTXUI
 			{
 				// When privileges are not checked, all three assignment flags are true.
 				m_bCanAssignAnyStep = !m_bCheckPrivileges ||
-					shownPrivList.Contains(Constants.PRIV_ASSIGN_ANY_STEP);
+					privileges.Contains(Constants.PRIV_ASSIGN_ANY_STEP);
 				
 				m_bHasGroupAssignment = !m_bCheckPrivileges ||
-					shownPrivList.Contains(Constants.PRIV_GROUP_STEP_ASSIGN);
+					privileges.Contains(Constants.PRIV_GROUP_STEP_ASSIGN);
 				
 				m_bHasIndividualAssignment = !m_bCheckPrivileges ||
-					shownPrivList.Contains(Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
+					privileges.Contains(Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
 
 				// This only ever enables the box. Without any assignment privilege, the box keeps
 				// the state that SetEditMode gave it.
@@ -474,13 +474,13 @@ namespace ESRI.ArcGIS.JTXUI
 			LoadUsersAndGroups();
 			
 			// Set the assignment in the drop down
-			bool bDidSetAssignment = false;
+			bool bAssigneeNotListed = false;
 			// SetAssignment returns false when the step's current assignee is not among the loaded
-			// items. The tree then falls back to no assignment, and bDidSetAssignment records that
+			// items. The tree then falls back to no assignment, and bAssigneeNotListed records that
 			// fallback.
 			if (!assignmentTree.SetAssignment(m_ipStep.AssignedType, m_ipStep.AssignedTo))
 			{	
-				bDidSetAssignment = true;
+				bAssigneeNotListed = true;
 				assignmentTree.SetAssignment(jtxAssignmentType.jtxATNone, "");
 			}
 		
@@ -489,7 +489,7 @@ namespace ESRI.ArcGIS.JTXUI
 			// name, so the current assignment stays visible.
 			if (!m_bCanReassign && !m_bBadAssignment)
             {				
-                if (bDidSetAssignment)
+                if (bAssigneeNotListed)
                 {
                     if (m_ipStep.AssignedType == jtxAssignmentType.jtxATGroupName)
                     {

@@ -198,18 +198,18 @@ namespace ESRI.ArcGIS.JTXUI
 
                     if (pWFValidationResult.stepsFailed != null)
                     {
-                        //Check if we should attempt to query database for static flow comparison
-                        bool allowStaticCompare=true;
-                        // CompareWorkflow sets allowStaticCompare; the repair offer appears only
-                        // when it returns true and the static compare is not allowed.
-                        if (CompareWorkflow(out allowStaticCompare) && !allowStaticCompare)
+                        //Offer a repair when the diagram and the stored workflow differ
+                        bool bDiagramMatches;
+                        // CompareWorkflow sets bDiagramMatches; the repair offer appears only
+                        // when it returns true and the diagram does not match.
+                        if (CompareWorkflow(out bDiagramMatches) && !bDiagramMatches)
                         {
                             DialogResult choice = MessageBox.Show(Resources.CannotValidateWorkflowErrorCompareChoice, Resources.CaptionValidateWorkflow, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
                             if (choice == DialogResult.Yes)
                             {
-                                // If RepairWorkflow2 fails or the workflow is still invalid,
+                                // If RemoveUnmatchedStepsAndPaths fails or the workflow is still invalid,
                                 // control falls through to the per-step handling below.
-                                if (RepairWorkflow2())
+                                if (RemoveUnmatchedStepsAndPaths())
                                 {
                                     //Revaldate the workflow
                                     IJTXWorkflowValidationResult pWFValidationResult2 = pWorkflowConfig.ValidateWorkflow();
@@ -731,7 +731,7 @@ namespace ESRI.ArcGIS.JTXUI
                 wfExec3.RunStep(stepID, false, m_bUnattendedMode, false, caller);
 
                 //Update the permissions in the toolbar: a step that waits for its check stays current
-                m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+                m_bCanExecuteCurrent = CanExecuteCurrent(m_jobCache.CachedJob);
                 m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);
                 m_bCanCheckCurrent = CanCheckCurrent(m_jobCache.CachedJob);
                 m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
@@ -858,7 +858,7 @@ namespace ESRI.ArcGIS.JTXUI
                         UpdateCurrentStepsForToolbar(m_jobCache.CachedJob);
 
                         //Update the permissions in the toolbar
-                        m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+                        m_bCanExecuteCurrent = CanExecuteCurrent(m_jobCache.CachedJob);
                         // All four permissions are computed again because checking a step moves
                         // the workflow to the next step.
                         m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);

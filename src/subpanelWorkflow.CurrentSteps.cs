@@ -237,7 +237,7 @@ namespace ESRI.ArcGIS.JTXUI
 				// the node loop has filled it.
 				m_bCanStartCurrent = CanStartCurrent(pJob);
 				m_bCanCheckCurrent = CanCheckCurrent(pJob);
-				m_bCanExecuteCurrent = CanExecuteCurrrent(pJob);
+				m_bCanExecuteCurrent = CanExecuteCurrent(pJob);
 				m_bCanAutoRunCurrent = CanAutoRunCurrent(pJob);
 
 				IEnumerator pEnum = tsWorkflow.selectedGraph.edgeList.GetEnumerator();
@@ -321,7 +321,7 @@ namespace ESRI.ArcGIS.JTXUI
 		/// False for no job, no current step (0) or several unresolved current steps (-1), and for
 		/// steps run outside the application.
 		/// </summary>
-		private bool CanExecuteCurrrent(ESRI.ArcGIS.JTX.IJTXJob pJob)
+		private bool CanExecuteCurrent(ESRI.ArcGIS.JTX.IJTXJob pJob)
 		{
 			if (pJob == null)
 				return false;

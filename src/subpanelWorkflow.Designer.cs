@@ -49,8 +49,8 @@ namespace ESRI.ArcGIS.JTXUI
 			this.menuDelete = new MenuItem();
 			this.menuProperties = new MenuItem();
 			this.contextMenuStepType = new ContextMenu();
-			this.menuItem1 = new MenuItem();
-			this.menuItem2 = new MenuItem();
+			this.menuAddStepType = new MenuItem();
+			this.menuEditStepType = new MenuItem();
 			this.timerToolRefresh = new Timer(this.components);
 			this.m_toolbarManager = new UltraToolbarsManager(this.components);
 			this._Workflow_Toolbars_Dock_Area_Left = new UltraToolbarsDockArea();
@@ -156,11 +156,11 @@ namespace ESRI.ArcGIS.JTXUI
 			//
 			// contextMenuStepType: add or edit a step type from the tree
 			//
-			this.menuItem1.Text = "&Add Step Type...";
-			this.menuItem1.Click += this.menuItem1_Click;
-			this.menuItem2.Text = "&Edit Step Type...";
-			this.menuItem2.Click += this.menuItem2_Click;
-			this.contextMenuStepType.MenuItems.AddRange(new MenuItem[] { this.menuItem1, this.menuItem2 });
+			this.menuAddStepType.Text = "&Add Step Type...";
+			this.menuAddStepType.Click += this.menuAddStepType_Click;
+			this.menuEditStepType.Text = "&Edit Step Type...";
+			this.menuEditStepType.Click += this.menuEditStepType_Click;
+			this.contextMenuStepType.MenuItems.AddRange(new MenuItem[] { this.menuAddStepType, this.menuEditStepType });
 			//
 			// toolbars: one tool per command, the key being the command's name
 			//

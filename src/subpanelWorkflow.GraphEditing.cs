@@ -94,9 +94,9 @@ namespace ESRI.ArcGIS.JTXUI
 		{
 			try
 			{
-				// While printing, added objects are ignored, so no paths are written and the
+				// While the layout loads, added objects are ignored, so no paths are written and the
 				// modified flag is left unchanged.
-				if (m_bPrinting)
+				if (m_bLoadingLayout)
 					return;
 
 				if (e.graphObject.isEdge())

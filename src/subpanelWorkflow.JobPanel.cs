@@ -20,7 +20,7 @@ namespace ESRI.ArcGIS.JTXUI
 {
 	public partial class subpanelWorkflow : System.Windows.Forms.UserControl, IJTXJobPanel, IJTXWorkflowExecutionCaller, IJTXWorkflowPanel
 	{
-		private void menuItem1_Click(object sender, EventArgs e)
+		private void menuAddStepType_Click(object sender, EventArgs e)
 		{
 			frmStepType dlg;
 
@@ -91,7 +91,7 @@ namespace ESRI.ArcGIS.JTXUI
 				// null and this line throws.
 				TreeNode newStep = pNewParentNode.Nodes.Add(pStepType2.Name);
 				pNewParentNodeArrayList.Add(newStep);
-				// The node tag holds the step type ID, which menuItem2_Click and the double-click
+				// The node tag holds the step type ID, which menuEditStepType_Click and the double-click
 				// handler cast back to int.
 				newStep.Tag = pStepType2.ID;
 				newStep.ImageIndex = 20;
@@ -102,27 +102,26 @@ namespace ESRI.ArcGIS.JTXUI
 		// wrap text into lines shorter than max length
 		string Wrap(string text, int maxLength)
 		{
-			String n = text;
-			String[] oneLine = n.Split(' ');
+			String[] words = text.Split(' ');
 			int totalLength = 0;
 
 			ArrayList lines = new ArrayList(text.Length / maxLength);
 
 			String oneLineText = "";
 
-			bool bInWhile = false;
+			bool bInTag = false;
 			String wrappedText = "";
 
-			foreach (string word in oneLine)
+			foreach (string word in words)
 			{
 				if (word.Length <= 0)
 					continue;
 				
 				// will not wrap the words surrounded by <>
 				if (word.Substring(0, 1) == "<")
-					bInWhile = true;
+					bInTag = true;
 				
-				if (bInWhile) 
+				if (bInTag) 
 				{
 					if (oneLineText.EndsWith("."))
 						oneLineText += word;
@@ -130,7 +129,7 @@ namespace ESRI.ArcGIS.JTXUI
 						oneLineText +=  " " + word;
 
 					if (word.IndexOf(">") > -1) // search "<" and ">" in a single line 
-						bInWhile = false;
+						bInTag = false;
 					continue;
 				}
 
@@ -172,7 +171,7 @@ namespace ESRI.ArcGIS.JTXUI
 			return wrappedText;
 		}
 
-		private void menuItem2_Click(object sender, EventArgs e)
+		private void menuEditStepType_Click(object sender, EventArgs e)
 		{
 			TreeNode pSelectedNode = (TreeNode)contextMenuStepType.MenuItems[1].Tag;
 			if (pSelectedNode == null)
@@ -415,7 +414,7 @@ namespace ESRI.ArcGIS.JTXUI
 				} else {
 					// While the panel is hidden, the job is not loaded; only the step-capability
 					// flags are refreshed.
-					m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+					m_bCanExecuteCurrent = CanExecuteCurrent(m_jobCache.CachedJob);
 					m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);
 					m_bCanCheckCurrent = CanCheckCurrent(m_jobCache.CachedJob);
 					m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
@@ -489,10 +488,10 @@ namespace ESRI.ArcGIS.JTXUI
 					root.AppendChild(stepList);
 					root.AppendChild(textList);
 
-					System.Collections.IEnumerator nen = nList.GetEnumerator();
-					while (nen.MoveNext())
+					System.Collections.IEnumerator nodeEnum = nList.GetEnumerator();
+					while (nodeEnum.MoveNext())
 					{
-						TSNode node = (TSNode)nen.Current;
+						TSNode node = (TSNode)nodeEnum.Current;
 						if (node.userField == m_textNode)
 						{
 							XmlElement text = doc.CreateElement("Annotation");
@@ -561,10 +560,10 @@ namespace ESRI.ArcGIS.JTXUI
 					XmlElement UIpathList = doc.CreateElement("Paths");
 					root.AppendChild(UIpathList); 
 
-					System.Collections.IEnumerator pen = pathList.GetEnumerator();
-					while (pen.MoveNext())
+					System.Collections.IEnumerator edgeEnum = pathList.GetEnumerator();
+					while (edgeEnum.MoveNext())
 					{
-						TSEdge path = (TSEdge)pen.Current;
+						TSEdge path = (TSEdge)edgeEnum.Current;
 
 						XmlElement UIpath = doc.CreateElement("Path");
 
@@ -578,36 +577,36 @@ namespace ESRI.ArcGIS.JTXUI
 
 						if (path.labelList != null)
 						{
-							System.Collections.IEnumerator lbl_pen = path.labelList.GetEnumerator();
+							System.Collections.IEnumerator labelEnum = path.labelList.GetEnumerator();
 							// All labels are counted, but only the first label's text and position
 							// are written.
 							UIpath.SetAttribute("NumLabels", path.labelList.length.ToString());
-							if (lbl_pen.MoveNext())
+							if (labelEnum.MoveNext())
 							{
-								UIpath.SetAttribute("Label", ((TSEdgeLabel)lbl_pen.Current).name);
-								UIpath.SetAttribute("LabelX", ((TSEdgeLabel)lbl_pen.Current).x.ToString());
-								UIpath.SetAttribute("LabelY", ((TSEdgeLabel)lbl_pen.Current).y.ToString());
+								UIpath.SetAttribute("Label", ((TSEdgeLabel)labelEnum.Current).name);
+								UIpath.SetAttribute("LabelX", ((TSEdgeLabel)labelEnum.Current).x.ToString());
+								UIpath.SetAttribute("LabelY", ((TSEdgeLabel)labelEnum.Current).y.ToString());
 							}
 						}
 
 						TSDList pnList = path.buildPathNodeList();
-						System.Collections.IEnumerator ppen = pnList.GetEnumerator();
-						while(ppen.MoveNext()) 
+						System.Collections.IEnumerator bendEnum = pnList.GetEnumerator();
+						while(bendEnum.MoveNext()) 
 						{
 							XmlElement coord = doc.CreateElement("Coordinates");
-							coord.SetAttribute("X", ((TSPNode)ppen.Current).x.ToString());
-							coord.SetAttribute("Y", ((TSPNode)ppen.Current).y.ToString());
+							coord.SetAttribute("X", ((TSPNode)bendEnum.Current).x.ToString());
+							coord.SetAttribute("Y", ((TSPNode)bendEnum.Current).y.ToString());
 							UIpath.AppendChild(coord);
 						}
 
-						Path P = (Path)path.userObject;
+						Path pPath = (Path)path.userObject;
 						XmlElement obj = doc.CreateElement("Path_Object");
-						obj.SetAttribute("Default", P.Default.ToString());
+						obj.SetAttribute("Default", pPath.Default.ToString());
 						// Return values are written only for a non-default path, as
 						// RetVal0..RetValN-1, with NumRetVals giving N.
-						if (!P.Default)
+						if (!pPath.Default)
 						{
-							int[] retVals = P.GetValues();
+							int[] retVals = pPath.GetValues();
 							obj.SetAttribute("NumRetVals", retVals.Length.ToString());
 							for (int i=0; i< retVals.Length; i++)
 							{
@@ -662,10 +661,10 @@ namespace ESRI.ArcGIS.JTXUI
 				TSDList tsNList = tsWorkflow.selectedGraph.nodeList;
 				if (tsNList != null && tsNList.length > 0)
 				{
-					System.Collections.IEnumerator nen = tsNList.GetEnumerator();
-					while (nen.MoveNext())
+					System.Collections.IEnumerator nodeEnum = tsNList.GetEnumerator();
+					while (nodeEnum.MoveNext())
 					{
-						TSNode node = (TSNode)nen.Current;
+						TSNode node = (TSNode)nodeEnum.Current;
 						if (node.userField == m_textNode)
 							continue;
 
@@ -690,10 +689,10 @@ namespace ESRI.ArcGIS.JTXUI
 				TSDList tsPList = tsWorkflow.selectedGraph.edgeList;
 				if (tsPList != null && tsPList.length > 0)
 				{
-					System.Collections.IEnumerator nen = tsPList.GetEnumerator();
-					while (nen.MoveNext())
+					System.Collections.IEnumerator edgeEnum = tsPList.GetEnumerator();
+					while (edgeEnum.MoveNext())
 					{
-						TSEdge edge = (TSEdge)nen.Current;
+						TSEdge edge = (TSEdge)edgeEnum.Current;
 						IJTXStep pSrcStep = (IJTXStep)((TSNode)edge.sourceNode).userObject;
 						IJTXStep pTgtStep = (IJTXStep)((TSNode)edge.targetNode).userObject;
 						if (pSrcStep == null || pTgtStep == null || m_tsList == null)
@@ -829,7 +828,7 @@ namespace ESRI.ArcGIS.JTXUI
 		/// other lacks; nothing is ever added. It reads m_tsList and m_imList as built by
 		/// CompareWorkflow, so that must run first.
 		/// </summary>
-		private bool RepairWorkflow2()
+		private bool RemoveUnmatchedStepsAndPaths()
 		{
 			IJTXWorkflowExecution pWFExec = GetWFExec();
 			IJTXWorkflowConfiguration pWFCfg = GetWFConfig();
@@ -914,7 +913,7 @@ namespace ESRI.ArcGIS.JTXUI
 				} // else of if
 			} // for
 			return true;
-		} // RepairWorkflow2
+		}
 		#endregion
 	}
 }

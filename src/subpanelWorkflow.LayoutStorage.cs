@@ -25,14 +25,14 @@ namespace ESRI.ArcGIS.JTXUI
 	/// </summary>
 	public partial class subpanelWorkflow : System.Windows.Forms.UserControl, IJTXJobPanel, IJTXWorkflowExecutionCaller, IJTXWorkflowPanel
 	{
-		private void PrintLayout()
+		private void LoadLayout()
 		{
             try
             {
-                m_pDatabase.LogMessage(5, 1000, "PrintLayout");
+                m_pDatabase.LogMessage(5, 1000, "LoadLayout");
 			    // The flag stays set for the whole load, and the finally block clears it on every
 			    // exit path, including the early returns.
-			    m_bPrinting = true;
+			    m_bLoadingLayout = true;
 			    ClearLayout();
 
 			    XmlDocument pDoc = new XmlDocument();
@@ -191,8 +191,8 @@ namespace ESRI.ArcGIS.JTXUI
 									    // The IDs are step IDs taken from the layout, which
 									    // FindNode matches to the nodes already created, so Steps
 									    // must be processed before Paths.
-									    TSNode bSrcStep = FindNode(iSrcID);
-									    TSNode bDesStep = FindNode(iDesID);
+									    TSNode pSrcNode = FindNode(iSrcID);
+									    TSNode pDesNode = FindNode(iDesID);
 
 									    tsWorkflow.selectedGraph.deselectAll(null);
 									    TSAddEdgeCmd pEdgeCommand = (TSAddEdgeCmd)tsWorkflow.factory.newCommand("TSAddEdgeCmd");
@@ -201,20 +201,20 @@ namespace ESRI.ArcGIS.JTXUI
 									    pCurvedView.color = iColor;
 									    pCurvedView.arrowHeadColor = iColor;
 									    
-										    pEdgeCommand.init(bSrcStep, bDesStep, null, null, true);
+										    pEdgeCommand.init(pSrcNode, pDesNode, null, null, true);
 										    // The curved view is set as the factory default before
 										    // the command runs, so the created edge gets it.
 										    tsWorkflow.factory.defaultEdgeView = pCurvedView;
 									    tsWorkflow.graphManager.execute(pEdgeCommand);
 
-									    TSEdge bCreatedEdge = pEdgeCommand.createdEdge;
+									    TSEdge pCreatedEdge = pEdgeCommand.createdEdge;
 									    var elementColorInfo = new ElementColorInfo(0, iColor, iTextColor);
-									    m_elementColors[bCreatedEdge.ID] = elementColorInfo;
+									    m_elementColors[pCreatedEdge.ID] = elementColorInfo;
 
 									    // Clearing both connectors leaves the edge attached to the
 									    // node shapes rather than to a connector point.
-									    bCreatedEdge.fromConnector = null;
-									    bCreatedEdge.toConnector = null;
+									    pCreatedEdge.fromConnector = null;
+									    pCreatedEdge.toConnector = null;
                                         if(path.HasChildNodes)
 										    {
 											    System.Collections.IEnumerator child_enum2 = path.ChildNodes.GetEnumerator();
@@ -231,8 +231,8 @@ namespace ESRI.ArcGIS.JTXUI
 													    // each later one goes after the bend just created.
 													    // Listing Coordinates in file order keeps the bend
 													    // order.
-													    bCreatedEdge.addBendAfter(pPathNode, x, y, false);
-													    pPathNode = bCreatedEdge.pathNodeAtPoint(x,y);
+													    pCreatedEdge.addBendAfter(pPathNode, x, y, false);
+													    pPathNode = pCreatedEdge.pathNodeAtPoint(x,y);
 												    }
 												    else if(childNode.Name == "Path_Object")
 												    {
@@ -259,7 +259,7 @@ namespace ESRI.ArcGIS.JTXUI
 														    {
 															    sTempName = pWF.GetReturnCodeDescription(iSrcID, iDesID, retCodes[0]);
 															    //Create the label
-														        TSEdgeLabel edgelabel = (TSEdgeLabel)bCreatedEdge.addLabel(sTempName);
+														        TSEdgeLabel edgelabel = (TSEdgeLabel)pCreatedEdge.addLabel(sTempName);
 															    edgelabel.view.nameColor = iTextColor;
 														    }
 														    pathObject.SetValues(retCodes);
@@ -271,7 +271,7 @@ namespace ESRI.ArcGIS.JTXUI
 														    // return code instead of a stored one.
 														    sTempName = pWF.GetReturnCodeDescription(iSrcID, iDesID, 52204);
 														    //Create the label
-														    TSEdgeLabel edgelabel = (TSEdgeLabel)bCreatedEdge.addLabel(sTempName);
+														    TSEdgeLabel edgelabel = (TSEdgeLabel)pCreatedEdge.addLabel(sTempName);
 														    edgelabel.view.nameColor = iTextColor;
 													    }
 
@@ -291,7 +291,7 @@ namespace ESRI.ArcGIS.JTXUI
 														    pathObject.AssignedTo = pPath2.AssignedTo;
 														    pathObject.StatusID = pPath2.StatusID;
 													    }
-													    bCreatedEdge.userObject = pathObject;
+													    pCreatedEdge.userObject = pathObject;
 
 												    }
 											    }
@@ -384,8 +384,8 @@ namespace ESRI.ArcGIS.JTXUI
 			}
             finally
             {
-                m_bPrinting = false;
-                m_pDatabase.LogMessage(5, 1000, "~PrintLayout");
+                m_bLoadingLayout = false;
+                m_pDatabase.LogMessage(5, 1000, "~LoadLayout");
 			}
 		}
 
@@ -663,13 +663,13 @@ namespace ESRI.ArcGIS.JTXUI
 
 			// A press that falls within the system double-click time of the previous press does
 			// not arm a drag, so a double-click does not start a drag.
-			if((e.Button & MouseButtons.Left) == MouseButtons.Left && selectedNode != null && DateTime.Now >= m_pListViewMouseDownTime.AddMilliseconds(SystemInformation.DoubleClickTime))
+			if((e.Button & MouseButtons.Left) == MouseButtons.Left && selectedNode != null && DateTime.Now >= m_pTreeViewMouseDownTime.AddMilliseconds(SystemInformation.DoubleClickTime))
 			{
 				m_pSelectedNode = selectedNode;
 				m_bMouseDown = true;
 			}
 			// The time is recorded on every press, armed or not.
-			m_pListViewMouseDownTime = DateTime.Now;
+			m_pTreeViewMouseDownTime = DateTime.Now;
 		}
 
 		private void treeViewStepTypes_AfterSelect(object sender, System.Windows.Forms.TreeViewEventArgs e)

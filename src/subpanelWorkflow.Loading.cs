@@ -129,10 +129,10 @@ namespace ESRI.ArcGIS.JTXUI
 			m_pJobType = null;
 			m_pWorkflow = null;
 			m_bHasHolds = ((IJTXJobHolds)pJob).GetHolds().Count > 0;
-			if (m_iInitializedJob != pJob.ID || m_bForceWorfklowRefresh)
+			if (m_iInitializedJob != pJob.ID || m_bForceWorkflowRefresh)
 			{
 				m_elementColors.Clear();
-				PrintLayout();
+				LoadLayout();
 				m_iInitializedJob = pJob.ID;
 			}
 			else
@@ -175,7 +175,7 @@ namespace ESRI.ArcGIS.JTXUI
 			m_iInitializedJob = 0;
 			tsWorkflow.Visible = true;
 			m_elementColors.Clear();
-			PrintLayout();
+			LoadLayout();
 			UpdateCtrlLayout(false);
 			Enabled = true;
 		}

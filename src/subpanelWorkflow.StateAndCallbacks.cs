@@ -455,7 +455,7 @@ namespace ESRI.ArcGIS.JTXUI
     {
       if (m_jobCache.IsJobCached) //No need to execute these if there is no job.
       {
-        m_bCanExecuteCurrent = CanExecuteCurrrent(m_jobCache.CachedJob);
+        m_bCanExecuteCurrent = CanExecuteCurrent(m_jobCache.CachedJob);
         m_bCanAutoRunCurrent = CanAutoRunCurrent(m_jobCache.CachedJob);
         m_bCanCheckCurrent = CanCheckCurrent(m_jobCache.CachedJob);
         m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
@@ -636,12 +636,12 @@ namespace ESRI.ArcGIS.JTXUI
           string sBaseDir = System.IO.Path.GetFullPath(System.Windows.Forms.Application.LocalUserAppDataPath)
             .TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
           string sFileName = System.IO.Path.GetFileName(ipExecInfo2.FileName ?? string.Empty);
-          string sTempDir = System.IO.Path.GetFullPath(System.IO.Path.Combine(sBaseDir, sFileName));
-          if (sFileName.Length > 0 && sTempDir.StartsWith(sBaseDir, StringComparison.OrdinalIgnoreCase) && sTempDir.Length > sBaseDir.Length)
+          string sTempFile = System.IO.Path.GetFullPath(System.IO.Path.Combine(sBaseDir, sFileName));
+          if (sFileName.Length > 0 && sTempFile.StartsWith(sBaseDir, StringComparison.OrdinalIgnoreCase) && sTempFile.Length > sBaseDir.Length)
           {
-            ByteArrayToFile(sTempDir, bytes);
+            ByteArrayToFile(sTempFile, bytes);
             //Need to invoke the file or directory using the standard Windows shell!
-            System.Diagnostics.Process.Start(sTempDir); // open the directory;
+            System.Diagnostics.Process.Start(sTempFile); // open the file;
           }
         }
       }
@@ -683,12 +683,12 @@ namespace ESRI.ArcGIS.JTXUI
       {
         try
         {
-          m_bForceWorfklowRefresh = true;
+          m_bForceWorkflowRefresh = true;
           m_jobCache.CachedJob = ipJob;
           m_jobCache.LoadCachedJob(); //Simple load will auto refresh all pieces...
         }
         finally {
-          m_bForceWorfklowRefresh = false;
+          m_bForceWorkflowRefresh = false;
         }
       }
     }

@@ -34,7 +34,7 @@ namespace ESRI.ArcGIS.JTXUI {
 		private string m_strCurrentUser;
 		private int m_lCurrentTool;
 		private int m_lLastStepExecuted;
-		private bool m_bPrinting;
+		private bool m_bLoadingLayout;
 		private bool m_bAddingNode;
 		/// <summary>
 		/// jtxWorkflowTool is a type nested in this class. This field is kept alongside the integer
@@ -47,7 +47,7 @@ namespace ESRI.ArcGIS.JTXUI {
 		private TreeNode m_pQuestionFolderNode;
 		private TreeNode m_pFileURLFolderNode;
 		private bool m_bHeldJobNotAssigned;
-		private DateTime m_pListViewMouseDownTime;
+		private DateTime m_pTreeViewMouseDownTime;
 		/// <summary>
 		/// The tool manager and the tool fields below all use Tom Sawyer tool types. They are
 		/// per-instance, so each panel has its own set of editing tools.
@@ -71,7 +71,7 @@ namespace ESRI.ArcGIS.JTXUI {
 		private bool m_bHasHolds;
 		private bool m_bInitializedOnClick;
 		private bool m_bShowInfraCustomize;
-		private bool m_bForceWorfklowRefresh;
+		private bool m_bForceWorkflowRefresh;
 		private ImageList imageList1;
 		private Panel panel1;
 		private ContextMenu contextMenu1;
@@ -84,8 +84,8 @@ namespace ESRI.ArcGIS.JTXUI {
 		private TreeView treeViewStepTypes;
 		private MenuItem menuSetCurrentStep;
 		private ContextMenu contextMenuStepType;
-		private MenuItem menuItem1;
-		private MenuItem menuItem2;
+		private MenuItem menuAddStepType;
+		private MenuItem menuEditStepType;
 		private TextBox txtSearch;
 		private UltraToolbarsManager m_toolbarManager;
 		/// <summary>

@@ -48,13 +48,13 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 				TreeView t = Gestures.Field<TreeView>(h.Panel, "treeViewStepTypes");
 				TreeNode pQuestions = Ui.Get(() => t.Nodes[3]);
 				RightClick(h, pQuestions);
-				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem1").PerformClick(), Name("Review done?"));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuAddStepType").PerformClick(), Name("Review done?"));
 				TreeNode pNew = Ui.Get(() => { pQuestions.Expand(); return pQuestions.Nodes[1]; });
 				IJTXStepType pType = h.Db.Config.GetStepTypeByID((int)pNew.Tag);
 				Assert.Equal(new object[] { "Review done?", "Review done?", jtxExecutionType.jtxExecutionTypeQuestion }, new object[] { pNew.Text, pType.Name, pType.ExecutionType });
 
 				RightClick(h, pNew);
-				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem2").PerformClick(), Name("Review finished?"));
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuEditStepType").PerformClick(), Name("Review finished?"));
 				Assert.Equal(new[] { "Review finished?", "Review finished?" }, new[] { pNew.Text, pType.Name });
 
 				Ui.Run(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(t, new object[] { new TreeNodeMouseClickEventArgs(pNew, MouseButtons.Left, 2, pNew.Bounds.X + 5, pNew.Bounds.Y + 5) }), Name("Approved?"));
@@ -76,11 +76,11 @@ namespace ESRI.ArcGIS.JTXUI.Tests
 
 				RightClick(h, Ui.Get(() => t.Nodes[0]));
 				RightClick(h, pApproved);
-				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem1").PerformClick(), pRead);
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuAddStepType").PerformClick(), pRead);
 				Assert.Equal("Data approved? Question", pApproved.Text + " " + sType);
 
 				RightClick(h, t, 5, Ui.Get(() => t.ClientSize.Height) - 5);
-				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuItem1").PerformClick(), pRead);
+				Ui.Run(() => Gestures.Field<MenuItem>(h.Panel, "menuAddStepType").PerformClick(), pRead);
 				Assert.Equal("Procedural", sType);
 			}
 		}

@@ -96,10 +96,10 @@ namespace ESRI.ArcGIS.JTXUI.JTXShared
 		{
 			label_step.Text = ((IJTXStepType)m_ipStep).Name + " (" + m_ipStep.StepID.ToString() + ")";
 
-			List<string> shownPrivList = ConfigurationCache.GetPrivileges();
-			bool bCanAssignAnyStep = !m_bCheckPrivileges || shownPrivList.Contains(Constants.PRIV_ASSIGN_ANY_STEP);
-			bool bHasGroupAssignment = !m_bCheckPrivileges || shownPrivList.Contains(Constants.PRIV_GROUP_STEP_ASSIGN);
-			bool bHasIndividualAssignment = !m_bCheckPrivileges || shownPrivList.Contains(Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
+			List<string> privileges = ConfigurationCache.GetPrivileges();
+			bool bCanAssignAnyStep = !m_bCheckPrivileges || privileges.Contains(Constants.PRIV_ASSIGN_ANY_STEP);
+			bool bHasGroupAssignment = !m_bCheckPrivileges || privileges.Contains(Constants.PRIV_GROUP_STEP_ASSIGN);
+			bool bHasIndividualAssignment = !m_bCheckPrivileges || privileges.Contains(Constants.PRIV_INDIVIDUAL_STEP_ASSIGN);
 			IJTXUser ipCurrentUser = ConfigurationCache.GetCurrentJTXUser();
 
 			List<string> shownUserList = new List<string>();
@@ -160,17 +160,17 @@ namespace ESRI.ArcGIS.JTXUI.JTXShared
 			}
 			assignmentTree.LoadItems(shownUserList, shownGroupList);
 
-			bool bDidSetAssignment = false;
+			bool bAssigneeNotListed = false;
 			if (!assignmentTree.SetAssignment(m_ipStep.AssignedType, m_ipStep.AssignedTo))
 			{
-				bDidSetAssignment = true;
+				bAssigneeNotListed = true;
 				assignmentTree.SetAssignment(jtxAssignmentType.jtxATNone, "");
 			}
 
 			bool bAssignable = m_bReadyToWork && (m_bAllowEdit || bCanAssignAnyStep || bHasGroupAssignment || bHasIndividualAssignment)
 				&& (bCanReassign || bBadAssignment);
 			// A locked tree still shows the current assignee when it is not among the items.
-			if (!bAssignable && bDidSetAssignment)
+			if (!bAssignable && bAssigneeNotListed)
 			{
 				if (m_ipStep.AssignedType == jtxAssignmentType.jtxATGroupName)
 					assignmentTree.Text = m_ipStep.AssignedTo;

@@ -1,7 +1,6 @@
 using System;
 using ESRI.ArcGIS.JTX;
 using ESRI.ArcGIS.JTX.Utilities;
-using subworkflow = ESRI.ArcGIS.JTXUI.subpanelWorkflow;
 using ESRI.ArcGIS.JTXUI.Properties;
 
 namespace ESRI.ArcGIS.JTXUI.WorkflowCommands
@@ -34,7 +33,7 @@ namespace ESRI.ArcGIS.JTXUI.WorkflowCommands
 
     public override void OnClick()
     {
-      m_pWorkflowPanel.AlignSelectedSteps(subworkflow.jtxWorkflowAlignment.jtxWorkflowAlignTop);
+      m_pWorkflowPanel.AlignSelectedSteps(subpanelWorkflow.jtxWorkflowAlignment.jtxWorkflowAlignTop);
     }
   }
 
@@ -86,7 +85,7 @@ namespace ESRI.ArcGIS.JTXUI.WorkflowCommands
 
     public override void OnClick()
     {
-      m_pWorkflowPanel.AlignSelectedSteps(subworkflow.jtxWorkflowAlignment.jtxWorkflowAlignRight);
+      m_pWorkflowPanel.AlignSelectedSteps(subpanelWorkflow.jtxWorkflowAlignment.jtxWorkflowAlignRight);
     }
   }
 
@@ -113,7 +112,7 @@ namespace ESRI.ArcGIS.JTXUI.WorkflowCommands
 
     public override void OnClick()
     {
-      m_pWorkflowPanel.AlignSelectedSteps(subworkflow.jtxWorkflowAlignment.jtxWorkflowAlignLeft);
+      m_pWorkflowPanel.AlignSelectedSteps(subpanelWorkflow.jtxWorkflowAlignment.jtxWorkflowAlignLeft);
     }
   }
 
