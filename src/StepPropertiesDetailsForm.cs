@@ -196,8 +196,7 @@ namespace ESRI.ArcGIS.JTXUI
         private void LoadStatuses(int currentStatus)
 		{
             Dictionary<String, IJTXStatus> statuses = ConfigurationCache.GetStatuses();
-            Dictionary<String, IJTXStatus>.ValueCollection statusesEnumerator = statuses.Values;
-            IEnumerator<IJTXStatus> eStatus = statusesEnumerator.GetEnumerator();
+            IEnumerator<IJTXStatus> eStatus = statuses.Values.GetEnumerator();
 			eStatus.Reset();
             this.comboBox_workflowStatus.Items.Clear();
 			while (eStatus.MoveNext())

@@ -47,7 +47,6 @@ namespace ESRI.ArcGIS.JTXUI
         private bool m_bHasIndividualAssignment;
         private bool m_bBadAssignment;
         private string m_sLabel;
-        private bool isMouseDownInNodeArea;
         
         protected override void Dispose(bool disposing)
         {

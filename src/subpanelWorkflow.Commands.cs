@@ -45,8 +45,8 @@ namespace ESRI.ArcGIS.JTXUI
                     {
                         // Each node's userObject holds its IJTXStep here; the later passes replace
                         // it with the step type ID and then with the new step.
-                        IJTXStep pSourceStep = (IJTXStep)((TSNode)pEdge.sourceNode).userObject;
-                        IJTXStep pTargetStep = (IJTXStep)((TSNode)pEdge.targetNode).userObject;
+                        IJTXStep pSourceStep = (IJTXStep)pEdge.sourceNode.userObject;
+                        IJTXStep pTargetStep = (IJTXStep)pEdge.targetNode.userObject;
 
                         if (pSourceStep == null || pTargetStep == null)
                             return false;
@@ -129,8 +129,8 @@ namespace ESRI.ArcGIS.JTXUI
                 {
                     foreach (TSEdge pEdge in edgelst)
                     {
-                        IJTXStep pSourceStep = (IJTXStep)((TSNode)pEdge.sourceNode).userObject;
-                        IJTXStep pTargetStep = (IJTXStep)((TSNode)pEdge.targetNode).userObject;
+                        IJTXStep pSourceStep = (IJTXStep)pEdge.sourceNode.userObject;
+                        IJTXStep pTargetStep = (IJTXStep)pEdge.targetNode.userObject;
 
                         if (pSourceStep == null || pTargetStep == null)
                             return false;
@@ -480,7 +480,7 @@ namespace ESRI.ArcGIS.JTXUI
                         {
                             // Logging and notifying happen only when the assignee actually
                             // changed.
-                            if (pAssignStep.Step.AssignedTo.ToUpper() != previousAssignedTo.ToUpper())
+                            if (pAssignStep.Step.AssignedTo.ToUpper() != previousAssignedTo)
                             {
                                 IPropertySet pPropSet = new PropertySet();
                                 IJTXStepType stepType = pStep as IJTXStepType;
@@ -619,8 +619,6 @@ namespace ESRI.ArcGIS.JTXUI
                 // are never committed.
                 if (saved)
                 {
-    			    IJTXWorkflowExecution wfExec = GetWFExec();
-
                     // An empty diagram is refused before SetReadyToWork, so no job is committed
                     // without steps.
                     if (tsWorkflow.selectedGraph.nodeList.length == 0)
@@ -675,7 +673,7 @@ namespace ESRI.ArcGIS.JTXUI
 
                     // Read again from the job configuration so that readyToWork shows the state
                     // after SetReadyToWork.
-                    wfExec = (IJTXWorkflowExecution)pJobConfig;
+                    IJTXWorkflowExecution wfExec = (IJTXWorkflowExecution)pJobConfig;
                     if (wfExec.readyToWork)
                     {
                         // We swap to workflow execution mode now intead of doing it next time
@@ -725,10 +723,8 @@ namespace ESRI.ArcGIS.JTXUI
                 //Verify the ready to work flag before allow executing step
                 wfExec3.RunStepChecks(stepID, false);
 
-                IJTXWorkflowExecutionCaller caller = this;
-
                 //execute the step in unattended mode or not
-                wfExec3.RunStep(stepID, false, m_bUnattendedMode, false, caller);
+                wfExec3.RunStep(stepID, false, m_bUnattendedMode, false, this);
 
                 //Update the permissions in the toolbar: a step that waits for its check stays current
                 m_bCanExecuteCurrent = CanExecuteCurrent(m_jobCache.CachedJob);
@@ -818,7 +814,7 @@ namespace ESRI.ArcGIS.JTXUI
             {
 
                 // Defaults to No (Button2) so that pressing Enter does not check off the step.
-                bCheckProceduralStep = MessageBox.Show(this, Resources.ConfirmCheckProceduralStep, Resources.ConfirmCheckProceduralStepCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes ? true : false;
+                bCheckProceduralStep = MessageBox.Show(this, Resources.ConfirmCheckProceduralStep, Resources.ConfirmCheckProceduralStepCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
 
             }
             if (bCheckProceduralStep)
@@ -849,10 +845,8 @@ namespace ESRI.ArcGIS.JTXUI
                         // not execute mode.
                         wfExec3.RunStepChecks(stepID, true);
 
-                        IJTXWorkflowExecutionCaller caller = this;
-
                         //Call the RunStep with check = true parameter
-                        wfExec3.RunStep(stepID, true, false, false, caller);
+                        wfExec3.RunStep(stepID, true, false, false, this);
 
                         //Update the current steps for the active toolbar
                         UpdateCurrentStepsForToolbar(m_jobCache.CachedJob);

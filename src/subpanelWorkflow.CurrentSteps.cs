@@ -209,7 +209,6 @@ namespace ESRI.ArcGIS.JTXUI
 						if (!bCurrent)
 						{
 							TSEShapeView pSV = (TSEShapeView)pNode.view;
-							pStep = (ESRI.ArcGIS.JTX.IJTXStep)pNode.userObject;
 
 							pSV.borderWidth = 1;
 
@@ -476,8 +475,7 @@ namespace ESRI.ArcGIS.JTXUI
 				}
 			}
 
-			string msg = string.Format(ESRI.ArcGIS.JTXUI.Properties.Resources.DepMessage, idList);
-			return msg;
+			return string.Format(ESRI.ArcGIS.JTXUI.Properties.Resources.DepMessage, idList);
 		}
 
 		/// <summary>

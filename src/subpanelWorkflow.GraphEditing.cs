@@ -104,8 +104,8 @@ namespace ESRI.ArcGIS.JTXUI
 					TSEdge pEdge = (TSEdge)e.graphObject;
 					if (pEdge.sourceNode.isNode())
 					{
-						TSNode pFrom = (TSNode)pEdge.sourceNode;
-						TSNode pTo = (TSNode)pEdge.toNode;
+						TSNode pFrom = pEdge.sourceNode;
+						TSNode pTo = pEdge.toNode;
 						IJTXWorkflowConfiguration pWFDefCfg = GetWFConfig();
 
 						IJTXStep pSrcStep = (IJTXStep)pFrom.userObject;
@@ -224,7 +224,7 @@ namespace ESRI.ArcGIS.JTXUI
                         // Double-clicking an edge label never edits it in place. Instead the
                         // owning edge is selected, so ShowProperties opens the path dialog.
                         pLabel.view.disableInPlaceEditing = true;
-						tsWorkflow.graphManager.selectObject((TSGraphObject)pLabel.ownerEdge, true);
+						tsWorkflow.graphManager.selectObject(pLabel.ownerEdge, true);
 					}
 
 					// Don't allow label editing if task is already being executed
@@ -418,7 +418,7 @@ namespace ESRI.ArcGIS.JTXUI
                 case jtxWorkflowTool.jtxWorkflowToolText:
                     //Set text as default node
                     TSEShapeView view = (TSEShapeView)tsWorkflow.factory.newNodeView("TomSawyer.DefaultExtFactory#TSEShapeView");
-                    tsWorkflow.factory.defaultNodeView = (TSNodeView)view;
+                    tsWorkflow.factory.defaultNodeView = view;
                     view.shape = TSENodeShape.TSEShapeText;
                     view.fitToNameMode = TSNameFitMode.TSNameFitNone;
                     view.backgroundColor = ColorTranslator.ToWin32(Color.White);
@@ -477,13 +477,13 @@ namespace ESRI.ArcGIS.JTXUI
 					TSEShapeView view = (TSEShapeView)tsWorkflow.factory.newNodeView("TomSawyer.DefaultExtFactory#TSEShapeView");
 					// The new view becomes the factory default before the command runs, so the
 					// node created by TSAddNodeCmd takes this shape and colour.
-					tsWorkflow.factory.defaultNodeView = (TSNodeView)view;
+					tsWorkflow.factory.defaultNodeView = view;
 					view.shape = GetShapeType(pStepType.IndicatorShape);
 					view.backgroundColor = NodeColor;
 
 					// Create a node in the graph using the command, and set its view
 					pCmd.init(tsWorkflow.graph, 0, 0, true);
-					tsWorkflow.graphManager.execute((TSCommand)pCmd);
+					tsWorkflow.graphManager.execute(pCmd);
 					TSNode newNode = pCmd.createdNode;
                     newNode.moveTo(x, y, true);
 
@@ -527,7 +527,7 @@ namespace ESRI.ArcGIS.JTXUI
 			try
 			{
 				IJTXWorkflowConfiguration pWFDefCfg = GetWFConfig();
-				IJTXStep pStep = (IJTXStep)((TSNode)node).userObject;
+				IJTXStep pStep = (IJTXStep)node.userObject;
 				if (pStep == null)
 					return;
 
@@ -573,8 +573,8 @@ namespace ESRI.ArcGIS.JTXUI
 						while (pEnum.MoveNext())
 						{
 							TSEdge pEdge = (TSEdge)pEnum.Current;
-							IJTXStep pFrom = (IJTXStep)((TSNode)(pEdge.sourceNode)).userObject;
-							IJTXStep pTo = (IJTXStep)((TSNode)(pEdge.targetNode)).userObject;
+							IJTXStep pFrom = (IJTXStep)pEdge.sourceNode.userObject;
+							IJTXStep pTo = (IJTXStep)pEdge.targetNode.userObject;
 							if (pFrom != null && pTo != null)
 							{
 								int iFrom = pFrom.StepID;
@@ -689,8 +689,8 @@ namespace ESRI.ArcGIS.JTXUI
 				else if (pObj.isEdge())
 				{
 					TSEdge pEdge = (TSEdge)pObj;
-					TSNode pFrom = (TSNode)pEdge.sourceNode;
-					TSNode pTo = (TSNode)pEdge.targetNode;
+					TSNode pFrom = pEdge.sourceNode;
+					TSNode pTo = pEdge.targetNode;
 					PathProperties frmEdgeProps = new PathProperties(CanManageWorkflow);
 					// Path fields are editable only while the execution is not ready to work. The
 					// second argument is true only when there is no execution.
@@ -736,8 +736,8 @@ namespace ESRI.ArcGIS.JTXUI
 						TSDEdgeLabel pLabel = (TSDEdgeLabel)pEnum.Current;
 						pLabel.name = frmEdgeProps.PathObject.LabelValue(((TSDNode)pEdge.sourceNode).name);
 
-						IJTXStep pOldFrom = (IJTXStep)((TSNode)pFrom).userObject;
-						IJTXStep pOldTo = (IJTXStep)((TSNode)pTo).userObject;
+						IJTXStep pOldFrom = (IJTXStep)pFrom.userObject;
+						IJTXStep pOldTo = (IJTXStep)pTo.userObject;
 						// The old rows are removed, then re-added: one row for a default path, or
 						// one row per value otherwise, each carrying the extended properties.
 						pWFDefCfg.RemovePath(pOldFrom.StepID, pOldTo.StepID);

@@ -105,8 +105,6 @@ namespace ESRI.ArcGIS.JTXUI
 			String[] words = text.Split(' ');
 			int totalLength = 0;
 
-			ArrayList lines = new ArrayList(text.Length / maxLength);
-
 			String oneLineText = "";
 
 			bool bInTag = false;
@@ -149,7 +147,6 @@ namespace ESRI.ArcGIS.JTXUI
 				}
 				else
 				{
-					lines.Add(oneLineText);
 					wrappedText += oneLineText + "\n";
 					oneLineText = word;
 					totalLength = word.Length;
@@ -160,13 +157,8 @@ namespace ESRI.ArcGIS.JTXUI
 			// This part should be placed in the last of the wrap() logic.
 			if (oneLineText != "") 
 			{
-				lines.Add(oneLineText);
 				wrappedText += oneLineText;
 			}
-
-			// textArray is filled but never used; only wrappedText is returned.
-			string[] textArray = new string[lines.Count];
-			lines.CopyTo(textArray, 0);
 
 			return wrappedText;
 		}
@@ -263,7 +255,6 @@ namespace ESRI.ArcGIS.JTXUI
 		/// </summary>
 		private int FadeColor(int currentColor)
 		{
-			Color c = Color.FromArgb(currentColor);
 			int colorRed = (currentColor & 0xff0000) >> 16;
 			int colorGreen = (currentColor & 0x00ff00) >> 8;
 			int colorBlue = (currentColor & 0x0000ff);
@@ -567,8 +558,8 @@ namespace ESRI.ArcGIS.JTXUI
 
 						XmlElement UIpath = doc.CreateElement("Path");
 
-						IJTXStep pSrcStep = (IJTXStep)((TSNode)path.sourceNode).userObject;
-						IJTXStep pTgtStep = (IJTXStep)((TSNode)path.targetNode).userObject;
+						IJTXStep pSrcStep = (IJTXStep)path.sourceNode.userObject;
+						IJTXStep pTgtStep = (IJTXStep)path.targetNode.userObject;
 						UIpath.SetAttribute("SrcId", pSrcStep.StepID.ToString());
 						UIpath.SetAttribute("DesId", pTgtStep.StepID.ToString());
 						ElementColorInfo infoColors = m_elementColors[path.ID]; 
@@ -693,8 +684,8 @@ namespace ESRI.ArcGIS.JTXUI
 					while (edgeEnum.MoveNext())
 					{
 						TSEdge edge = (TSEdge)edgeEnum.Current;
-						IJTXStep pSrcStep = (IJTXStep)((TSNode)edge.sourceNode).userObject;
-						IJTXStep pTgtStep = (IJTXStep)((TSNode)edge.targetNode).userObject;
+						IJTXStep pSrcStep = (IJTXStep)edge.sourceNode.userObject;
+						IJTXStep pTgtStep = (IJTXStep)edge.targetNode.userObject;
 						if (pSrcStep == null || pTgtStep == null || m_tsList == null)
 							return false;
 
@@ -854,7 +845,7 @@ namespace ESRI.ArcGIS.JTXUI
 				{
 					// Returning here leaves the diagram partly repaired, because nodes removed
 					// before this point stay removed.
-					bool bRemove = tsWorkflow.selectedGraph.removeNode((TSBNode)(TSNode)tsStep.userObject);
+					bool bRemove = tsWorkflow.selectedGraph.removeNode((TSNode)tsStep.userObject);
 					if (!bRemove)
 						return false;
 
@@ -862,7 +853,7 @@ namespace ESRI.ArcGIS.JTXUI
 					{
 						for (int j = 0; j < tsStep.nextSteps.Count; j++)
 						{
-							bRemove = tsWorkflow.selectedGraph.removeEdge((TSBEdge)(TSEdge)tsStep.nextSteps[j].userObject);
+							bRemove = tsWorkflow.selectedGraph.removeEdge((TSEdge)tsStep.nextSteps[j].userObject);
 							if (!bRemove)
 								return false;
 						}
@@ -880,7 +871,7 @@ namespace ESRI.ArcGIS.JTXUI
 							WorkflowPath imPath = WorkflowPath.FindPath(imStep.nextSteps, tsPath);
 							if (imPath == null)
 							{
-								bool bRemove = tsWorkflow.selectedGraph.removeEdge((TSBEdge)(TSEdge)tsPath.userObject);
+								tsWorkflow.selectedGraph.removeEdge((TSEdge)tsPath.userObject);
 							}
 						}
 					}

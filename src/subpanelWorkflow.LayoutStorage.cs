@@ -29,7 +29,7 @@ namespace ESRI.ArcGIS.JTXUI
 		{
             try
             {
-                m_pDatabase.LogMessage(5, 1000, "LoadLayout");
+                m_pDatabase.LogMessage(jtxLogLevel.jtxLogLevelEntrance, 1000, "LoadLayout");
 			    // The flag stays set for the whole load, and the finally block clears it on every
 			    // exit path, including the early returns.
 			    m_bLoadingLayout = true;
@@ -86,7 +86,6 @@ namespace ESRI.ArcGIS.JTXUI
 									    int iColor = GetIntElement(step_node, "Color", NodeColor);
 									    int iBorderColor = GetIntElement(step_node, "OutlineColor", StepOutlineColor);
 									    int iTextColor = GetIntElement(step_node, "LabelColor", StepOutlineColor);
-									    var elementColorInfo = new ElementColorInfo(iColor, iTextColor, iBorderColor);
 									    IJTXStep pStep = null;
 									    try
 									    {
@@ -107,7 +106,7 @@ namespace ESRI.ArcGIS.JTXUI
                                         IJTXStepType2 pStepType = (IJTXStepType2)pStep;
 									    pView.shape = GetShapeType(pStepType.IndicatorShape);
 										    
-									    elementColorInfo = new ElementColorInfo(iColor, iBorderColor, iTextColor);
+									    var elementColorInfo = new ElementColorInfo(iColor, iBorderColor, iTextColor);
 
 									    pCommand.init(tsWorkflow.graph, 0, 0, true);
 									    tsWorkflow.selectedGraph.deselectAll(null);
@@ -385,7 +384,7 @@ namespace ESRI.ArcGIS.JTXUI
             finally
             {
                 m_bLoadingLayout = false;
-                m_pDatabase.LogMessage(5, 1000, "~LoadLayout");
+                m_pDatabase.LogMessage(jtxLogLevel.jtxLogLevelEntrance, 1000, "~LoadLayout");
 			}
 		}
 
@@ -773,7 +772,7 @@ namespace ESRI.ArcGIS.JTXUI
 						contextMenuStepType.MenuItems[1].Tag = nodeInfo.Node;
 						contextMenuStepType.MenuItems[0].Tag = null;
 					}
-					contextMenuStepType.Show((System.Windows.Forms.Control)treeViewStepTypes, e.Location);
+					contextMenuStepType.Show(treeViewStepTypes, e.Location);
 				}
 			}
 		}

@@ -297,7 +297,7 @@ namespace ESRI.ArcGIS.JTXUI
         return iDefaultColor;
       }
 
-      return Color.FromArgb(iNewColor).ToArgb();
+      return iNewColor;
     }
 
     #endregion
@@ -505,8 +505,7 @@ namespace ESRI.ArcGIS.JTXUI
       IJTXWorkflowConfiguration pConfig = (IJTXWorkflowConfiguration)pJob;
       IJTXStep pStep = pConfig.GetStep(currStepID);
 
-      int retVal = ChooseNextSteps(pJob, currStepID, pStep.CanSpawnConcurrency, bUseDefaultValuesOnly);
-      return retVal;
+      return ChooseNextSteps(pJob, currStepID, pStep.CanSpawnConcurrency, bUseDefaultValuesOnly);
     }
     #endregion
 

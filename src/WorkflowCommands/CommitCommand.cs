@@ -20,8 +20,7 @@ namespace ESRI.ArcGIS.JTXUI.WorkflowCommands
 
         public override void OnClick()
         {
-            IJTXJob pJTXJob;
-            pJTXJob = m_pWorkflowPanel.CurrentJob;
+            IJTXJob pJTXJob = m_pWorkflowPanel.CurrentJob;
 
             // Unassigned jobs get a warning and nothing is committed.
             if (pJTXJob.AssignedType == jtxAssignmentType.jtxAssignmentTypeUnassigned)
