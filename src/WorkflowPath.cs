@@ -41,10 +41,8 @@ namespace ESRI.ArcGIS.JTXUI
       }
       return ret;
     }
-    #region "  public WorkflowPath()"
     public WorkflowPath()
     {
     }
-    #endregion
   }
 }

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 
 namespace ESRI.ArcGIS.JTXUI
 {
-  /// <summary>
-  ///
-  /// </summary>
   internal class WorkflowStep
   {
     #region Fields (4)
@@ -21,11 +18,6 @@ namespace ESRI.ArcGIS.JTXUI
 
     #region Public Methods (2)
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="aStep"></param>
-    /// <returns></returns>
     public override bool Equals(object aStep)
     {
       bool ret = false;
@@ -42,12 +34,6 @@ namespace ESRI.ArcGIS.JTXUI
 
 
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="inList"></param>
-    /// <param name="stepToFind"></param>
-    /// <returns></returns>
     public static WorkflowStep FindStep(List<WorkflowStep> inList, WorkflowStep stepToFind)
     {
       WorkflowStep ret = null;

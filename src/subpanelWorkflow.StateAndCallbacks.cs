@@ -21,10 +21,6 @@ namespace ESRI.ArcGIS.JTXUI
   {
     #region property
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <returns></returns>
     public List<IJTXStep> GetCurrentSteps()
     {
       if (CurrentWorkflowExecution == null)
@@ -78,9 +74,6 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    /// <summary>
-    ///
-    /// </summary>
     internal int SelectedNodeCount
     {
       get
@@ -90,10 +83,6 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <returns></returns>
     public bool CanRunCurrentStep
     {
       get
@@ -102,10 +91,6 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <returns></returns>
     public bool CanCheckCurrentStep
     {
       get
@@ -116,10 +101,6 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <returns></returns>
     public bool CanStartCurrentStep
     {
       get
@@ -128,10 +109,6 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    /// <summary>
-    ///
-    /// </summary>
-    /// <returns></returns>
     public bool CanAutoRunCurrentStep
     {
       get
@@ -301,9 +278,7 @@ namespace ESRI.ArcGIS.JTXUI
     }
 
     #endregion
-    #region event ... handler for edit event
-
-    #region private void timerToolRefresh_Tick(object sender, System.EventArgs e)
+    #region Toolbar events
 
     private void timerToolRefresh_Tick(object sender, System.EventArgs e)
     {
@@ -343,9 +318,6 @@ namespace ESRI.ArcGIS.JTXUI
         {
         }
    }
-    #endregion
-
-    #region private void m_toolbarManager_PropertyChanged(object sender, Infragistics.Win.PropertyChangedEventArgs e)
 
     private void m_toolbarManager_PropertyChanged(object sender, Infragistics.Win.PropertyChangedEventArgs e)
     {
@@ -368,28 +340,15 @@ namespace ESRI.ArcGIS.JTXUI
     }
 
     #endregion
-    #endregion
     #region Interface Members
 
-    #region public void Attach(IJTXApplication ipApplication)
-
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="ipApplication"></param>
     public void Attach(IJTXApplication ipApplication)
     {
       m_pApplication = ipApplication;
       SetDatabase(m_pApplication.CurrentDatabase);
       tsWorkflow.Visible = false;
     }
-    #endregion
 
-    #region public IJTXApplication Application
-
-    /// <summary>
-    ///
-    /// </summary>
     public IJTXApplication Application
     {
       get
@@ -397,13 +356,7 @@ namespace ESRI.ArcGIS.JTXUI
         return m_pApplication;
       }
     }
-    #endregion
 
-    #region public bool IsVisible
-
-    /// <summary>
-    ///
-    /// </summary>
     public bool IsVisible
     {
       get
@@ -411,14 +364,12 @@ namespace ESRI.ArcGIS.JTXUI
         return true;
       }
     }
-    #endregion
 
 
 
     #endregion
-    #region tsWorkflow has been added event of UI
+    #region Graph and control events
 
-    #region tsWorkflow_leftMouseUpOnObject
     private void tsWorkflow_leftMouseUpOnObject(object sender, JTX.AxTomSawyer._DTSGraphEditorEvents_leftMouseUpOnObjectEvent e)
     {
       try
@@ -448,9 +399,7 @@ namespace ESRI.ArcGIS.JTXUI
         System.Windows.Forms.MessageBox.Show(error.Message);
       }
     }
-    #endregion
 
-    #region tsWorkflow_postSelect
     private void tsWorkflow_postSelect(object sender, ESRI.ArcGIS.JTX.AxTomSawyer._DTSGraphEditorEvents_postSelectEvent e)
     {
       if (m_jobCache.IsJobCached) //No need to execute these if there is no job.
@@ -461,9 +410,7 @@ namespace ESRI.ArcGIS.JTXUI
         m_bCanStartCurrent = CanStartCurrent(m_jobCache.CachedJob);
       }
     }
-    #endregion
 
-    #region subpanelWorkflow_VisibleChanged
     private void subpanelWorkflow_VisibleChanged(object sender, EventArgs e)
     {
       if (!Visible)
@@ -475,9 +422,6 @@ namespace ESRI.ArcGIS.JTXUI
         RefreshJob();
       }
     }
-    #endregion
-
-    #region private void ByteArrayToFile(string sFilepath, byte[] bytes)
 
     private void ByteArrayToFile(string sFilepath, byte[] bytes)
     {
@@ -485,14 +429,11 @@ namespace ESRI.ArcGIS.JTXUI
       fileStream.Write(bytes, 0, bytes.Length);
       fileStream.Close();
     }
-    #endregion
 
 
 
     #endregion
-    #region custom function part
-    #region public int AskNextSteps(IJTXJob pJob, int currStepID, bool bUseDefaultValuesOnly)
-
+    #region IJTXWorkflowExecutionCaller Members
     /// <summary>
     /// Asks for a list of next steps after currStepID in the JTXJob
     /// </summary>
@@ -507,14 +448,7 @@ namespace ESRI.ArcGIS.JTXUI
 
       return ChooseNextSteps(pJob, currStepID, pStep.CanSpawnConcurrency, bUseDefaultValuesOnly);
     }
-    #endregion
 
-    #region public void JobClosed (int lJobID)
-
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="lJobID"></param>
     public void JobClosed(int lJobID)
     {
       if (m_pApplication != null)
@@ -527,9 +461,6 @@ namespace ESRI.ArcGIS.JTXUI
         m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
-    #endregion
-
-    #region public void JobInvalidated(int lJobID)
 
     /// <summary>
     /// Handles cache updates
@@ -542,14 +473,7 @@ namespace ESRI.ArcGIS.JTXUI
         m_onJobInvalidated(this, new JobInvalidatedEventArgs(lJobID));
       }
     }
-    #endregion
 
-    #region public void JobUpdated (int lJobID)
-
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="lJobID"></param>
     public void JobUpdated(int lJobID)
     {
       if (m_onJobUpdated != null)
@@ -557,14 +481,7 @@ namespace ESRI.ArcGIS.JTXUI
         m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
-    #endregion
 
-    #region public void JobWorkflowCompleted (IJTXJob pJob)
-
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="pJob"></param>
     public void JobWorkflowCompleted(IJTXJob pJob)
     {
       if (m_pApplication != null)
@@ -572,9 +489,6 @@ namespace ESRI.ArcGIS.JTXUI
         m_pApplication.StatusMessage = Resources.WorkflowCompleted;
       }
     }
-    #endregion
-
-    #region public void JobWorkflowUpdated (IJTXJob pJob)
 
     public void JobWorkflowUpdated(IJTXJob pJob)
     {
@@ -595,16 +509,7 @@ namespace ESRI.ArcGIS.JTXUI
         m_onJobUpdated(this, new JobUpdatedEventArgs());
       }
     }
-    #endregion
 
-    #region public void StepExecutionComplete (IJTXJob pJob, int lStepID,...)
-
-    /// <summary>
-    ///
-    /// </summary>
-    /// <param name="pJob"></param>
-    /// <param name="lStepID"></param>
-    /// <param name="ipExecInfo"></param>
     public void StepExecutionComplete(IJTXJob pJob, int lStepID, IJTXExecuteInfo ipExecInfo)
     {
       IJTXWorkflowConfiguration pConfig = (IJTXWorkflowConfiguration)pJob;
@@ -649,9 +554,6 @@ namespace ESRI.ArcGIS.JTXUI
         m_pApplication.StatusMessage = Resources.StepExecutionComplete;
       }
     }
-    #endregion
-
-    #region public void StepExecutionStarting(IJTXJob pJob, int lStepID)
 
     public void StepExecutionStarting(IJTXJob pJob, int lStepID)
     {
@@ -672,9 +574,6 @@ namespace ESRI.ArcGIS.JTXUI
 
       m_pDatabase.LogMessage((int)jtxLogFacility.jtxLogFacilityApp, (int)jtxLogLevel.jtxLogLevelMessage, "STEP " + pStepType.Name + " in Job " + pJob.Name + " STARTED!!!");
     }
-    #endregion
-
-    #region public void ReloadWorkflow(IJTXJob ipJob)
 
     public void ReloadWorkflow(IJTXJob ipJob)
     {
@@ -692,12 +591,11 @@ namespace ESRI.ArcGIS.JTXUI
       }
     }
 
-    #endregion
 
 
     #endregion
 
-    #region IJTXWorkflowPanel
+    #region IJTXJobPanel
 
     string IJTXJobPanel.Name
     {
@@ -706,11 +604,8 @@ namespace ESRI.ArcGIS.JTXUI
 
     #endregion
 
-    #region "  enum"
+    #region Enums
 
-    /// <summary>
-    ///
-    /// </summary>
     public enum jtxWorkflowEventType
     {
       jtxWorkflowEventWorkflowUpdated = 1,
@@ -722,9 +617,6 @@ namespace ESRI.ArcGIS.JTXUI
     }
 
 
-    /// <summary>
-    ///
-    /// </summary>
     public enum jtxWorkflowTool
     {
       jtxWorkflowToolZoomIn,
@@ -738,9 +630,6 @@ namespace ESRI.ArcGIS.JTXUI
     }
 
 
-    /// <summary>
-    ///
-    /// </summary>
     public enum jtxWorkflowAlignment
     {
       jtxWorkflowAlignLeft,
