@@ -175,7 +175,7 @@ namespace ESRI.ArcGIS.JTXUI
 
         }
         
-        //Local funtion to called by the commands below for validating the workflow via TomSawyer.
+        //Local function called by the commands below to validate the workflow configuration.
         internal bool ValidateWorkflow()
         {
             // Validate the workflow. If any errors pop up a dialog. If everything is valid, save.
@@ -185,7 +185,7 @@ namespace ESRI.ArcGIS.JTXUI
                 IJTXWorkflowConfiguration pWorkflowConfig = GetWFConfig();
 
                 //Call function to check contiguity of the workflow diagram,
-                //the total nuimber of steps in the configuriation, the start step, end step
+                //the total number of steps in the configuration, the start step, end step
                 //and any paths between existing failing steps
                 IJTXWorkflowValidationResult pWFValidationResult = pWorkflowConfig.ValidateWorkflow();
 
@@ -211,7 +211,7 @@ namespace ESRI.ArcGIS.JTXUI
                                 // control falls through to the per-step handling below.
                                 if (RemoveUnmatchedStepsAndPaths())
                                 {
-                                    //Revaldate the workflow
+                                    //Revalidate the workflow
                                     IJTXWorkflowValidationResult pWFValidationResult2 = pWorkflowConfig.ValidateWorkflow();
 
                                     //Check for any errors
@@ -408,7 +408,7 @@ namespace ESRI.ArcGIS.JTXUI
             }
         }
 
-        //Invoked when the user want's to assign the selected step to a different user
+        //Invoked when the user wants to assign the selected step to a different user
         internal void AssignSelectedStepToUser()
         {
 
@@ -420,7 +420,7 @@ namespace ESRI.ArcGIS.JTXUI
                 //Get all selected nodes
                 pSelectedNodes = tsWorkflow.selectedGraph.selectedNodeList();
                 
-                //Check we have atleast one selection
+                //Check we have at least one selection
                 if (pSelectedNodes.length != 1)
                 {
                     // Exactly one selected node is required; zero or several selections give the
@@ -608,7 +608,7 @@ namespace ESRI.ArcGIS.JTXUI
             }
         }
 
-        //Invoked when the user wants to promote the workflow config to exection state
+        //Invoked when the user wants to promote the workflow config to execution state
         internal void CommitWorkflow()
         {
             try
@@ -676,7 +676,7 @@ namespace ESRI.ArcGIS.JTXUI
                     IJTXWorkflowExecution wfExec = (IJTXWorkflowExecution)pJobConfig;
                     if (wfExec.readyToWork)
                     {
-                        // We swap to workflow execution mode now intead of doing it next time
+                        // We swap to workflow execution mode now instead of doing it next time
                         // The job step is changed. But for some workflow config, that is hard to tell.
                         UpdateCtrlLayout(false);
                     }
@@ -832,7 +832,6 @@ namespace ESRI.ArcGIS.JTXUI
                     return;
                 if (stepID == -1)
                 {
-                    // Unlike RunCurrentStep, this shows a plain MessageBox rather than Message.
                     MessageBox.Show(Resources.SelectOneStep);
                     return;
                 }

@@ -828,7 +828,7 @@ namespace ESRI.ArcGIS.JTXUI
 			if (pWFExec != null && pWFExec.readyToWork == true)
 				return false;
 
-			// check whether the value of job was remvoed or not, if so clear all steps
+			// check whether the value of job was removed or not, if so clear all steps
 			if (this.m_imList == null || this.m_tsList == null || this.m_imList.Count == 0 || this.m_tsList.Count == 0)
 			{
 				ClearLayout();

@@ -12,8 +12,7 @@ using Infragistics.Win.UltraWinDock;
 namespace ESRI.ArcGIS.JTXUI {
 	public partial class subpanelWorkflow : UserControl, IJTXJobPanel, IJTXWorkflowExecutionCaller, IJTXWorkflowPanel {
 		/// <summary>
-		/// A compile-time constant, so its value is built into every use in this assembly; changing
-		/// it means recompiling the code that compares against it.
+		/// The userField value that marks a node as a free text label (annotation) rather than a step.
 		/// </summary>
 		private const int m_textNode = -999;
 		private int m_iInitializedJob;
